@@ -71,6 +71,7 @@ public class StoreManager : BaseManager<StoreManager>, IStoreListener
         _appleExtensions.RestoreTransactions(b =>
         {
             LayersManager.Pop<WaitLayer>();
+            OnTransactionsRestored(b);
         });
     }
 

@@ -5,8 +5,7 @@ using Object = UnityEngine.Object;
 namespace Fungus
 {
     /// <summary>
-    /// Its OnEnter only calls the base and continues, so running this command has no effect on
-    /// saves.
+    /// Drops the save snapshot, so later saves write the live state again.
     /// </summary>
     [CommandInfo("ODL",
                  "Clear Save Snapshot",
@@ -15,11 +14,12 @@ namespace Fungus
     public class ClearSaveSnapshot : Command
     {
         /// <summary>
-        /// Does nothing at run time and moves straight on to the next command.
+        /// Drops the snapshot and moves straight on to the next command.
         /// </summary>
         public override void OnEnter()
         {
             base.OnEnter();
+            SaveLoadManager.ClearSnapshot();
             Continue();
         }
 

@@ -5,8 +5,7 @@ using Object = UnityEngine.Object;
 namespace Fungus
 {
     /// <summary>
-    /// Its OnEnter only calls the base and continues, so running this command has no effect on
-    /// saves.
+    /// Takes a save snapshot; later saves write it instead of the live state until it is cleared.
     /// </summary>
     [CommandInfo("ODL",
                  "Make Save Snapshot",
@@ -15,11 +14,12 @@ namespace Fungus
     public class MakeSaveSnapshot : Command
     {
         /// <summary>
-        /// Does nothing at run time and continues straight away.
+        /// Takes the snapshot and continues straight away.
         /// </summary>
         public override void OnEnter()
         {
             base.OnEnter();
+            SaveLoadManager.MakeSnapshot();
             Continue();
         }
 
