@@ -1,0 +1,14 @@
+// Stand-in for the engine (UnityEngine.UI): a button; a click is onClick.Invoke().
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public partial class Button : Selectable
+    {
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+
+        public partial class ButtonClickedEvent : UnityEvent
+        {
+        }
+    }
+}
