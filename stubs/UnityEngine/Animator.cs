@@ -35,7 +35,6 @@ namespace UnityEngine
 
         internal override void EngineUpdate(float deltaTime)
         {
-            if (!enabled) return;
             if (_trigger != null)
             {
                 var clip = FindClip(_trigger);
