@@ -153,9 +153,9 @@ public class DialogsLayer : LayerBase
         {
             return;
         }
-        // At most 8 committed entries remain. With 8 already present, the oldest is destroyed
-        // before the new one is added.
-        while (_dialogLogMembers.Count >= 8)
+        // At most MaxLogs committed entries remain. With MaxLogs already present, the oldest is
+        // destroyed before the new one is added.
+        while (_dialogLogMembers.Count >= MaxLogs)
         {
             var log = _dialogLogMembers[0];
             Destroy(log.gameObject);

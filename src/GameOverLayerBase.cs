@@ -18,6 +18,7 @@ public class GameOverLayerBase : LayerBase, IFungusInputAllower
     public void Initialize(ButtonEvents restartEvents)
     {
         _restartEvents = restartEvents;
+        IngameMenuLayer.AddAllowObject(this);
     }
     public void RestartButtonClick()
     {

@@ -21,7 +21,7 @@ namespace Fungus
         public override void OnEnter()
         {
             // Pushes the exit confirm layer and never calls Continue, so this block stops here.
-            LayersManager.Push<ExitConfirmLayer>().Instantiate();
+            LayersManager.Push<ExitConfirmLayer>().Instantiate(true);
         }
 
         public override Color GetButtonColor()

@@ -1,0 +1,5 @@
+public enum EndingType
+{
+    GameOver,
+    Alternative
+}

@@ -1,0 +1,5 @@
+public enum SkipMessageDisplayType
+{
+    Show,
+    Hide
+}

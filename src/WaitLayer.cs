@@ -1,0 +1,6 @@
+/// <summary>
+/// Shown while the store works.
+/// </summary>
+public class WaitLayer : LayerBase
+{
+}
