@@ -65,6 +65,18 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>The env var STREAMING_ASSETS_PATH, else the folder StreamingAssets beside the Game
+		/// assembly.</summary>
+		public static string streamingAssetsPath
+		{
+			get
+			{
+				var path = Environment.GetEnvironmentVariable("STREAMING_ASSETS_PATH");
+				return string.IsNullOrEmpty(path)
+					? Path.Combine(Path.GetDirectoryName(typeof(Application).Assembly.Location), "StreamingAssets") : path;
+			}
+		}
+
 		/// <summary>Recorded; PlayerPrefs are saved, as the engine does on quitting.</summary>
 		public static void Quit()
 		{

@@ -5,6 +5,11 @@ using System.IO;
 
 namespace UnityEngine
 {
+	public partial class AssetBundleCreateRequest : AsyncOperation
+	{
+		public AssetBundle assetBundle { get; internal set; }
+	}
+
 	public partial class AssetBundle : Object
 	{
 		private static readonly List<AssetBundle> _loaded = new List<AssetBundle>();
@@ -23,6 +28,12 @@ namespace UnityEngine
 			var bundle = new AssetBundle { name = name };
 			_loaded.Add(bundle);
 			return bundle;
+		}
+
+		/// <summary>Done at once: the request's assetBundle is what LoadFromFile gives.</summary>
+		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
+		{
+			return new AssetBundleCreateRequest { assetBundle = LoadFromFile(path), isDone = true, progress = 1f };
 		}
 
 		public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles()

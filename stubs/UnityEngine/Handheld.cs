@@ -4,6 +4,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+	public enum FullScreenMovieControlMode
+	{
+		Full,
+		Minimal,
+		CancelOnInput,
+		Hidden
+	}
+
 	public static partial class Handheld
 	{
 		/// <summary>Recorded calls.</summary>
@@ -15,7 +23,7 @@ namespace UnityEngine
 			VibrateCount++;
 		}
 
-		public static bool PlayFullScreenMovie(string path)
+		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode)
 		{
 			PlayedMovies.Add(path);
 			return true;
