@@ -73,6 +73,7 @@ namespace UnityEngine
 			Input.Reset();
 			Screen.Reset();
 			Handheld.Reset();
+			Cursor.Reset();
 			SystemInfo.Reset();
 			PlayerPrefs.Reset();
 			Resources.Reset();
