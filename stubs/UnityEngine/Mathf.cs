@@ -33,6 +33,12 @@ namespace UnityEngine
         /// <summary>From a to b by t, with t clamped to 0..1.</summary>
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 
+        /// <summary>Steps current toward target by at most maxDelta, without passing it.</summary>
+        public static float MoveTowards(float current, float target, float maxDelta)
+        {
+            return Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
+        }
+
         public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
         public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
