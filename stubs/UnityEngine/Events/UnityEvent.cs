@@ -1,5 +1,7 @@
 // Stand-in for the engine (UnityEngine.Events): events with runtime listeners, called in the order
-// they were added.
+// they were added. Serializable as in the engine: a cloned object gets a fresh event without the
+// runtime listeners.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -8,6 +10,7 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
+    [Serializable]
     public partial class UnityEvent
     {
         private readonly List<UnityAction> _listeners = new List<UnityAction>();
@@ -37,6 +40,7 @@ namespace UnityEngine.Events
         }
     }
 
+    [Serializable]
     public partial class UnityEvent<T0>
     {
         private readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();

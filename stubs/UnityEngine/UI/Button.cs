@@ -7,6 +7,7 @@ namespace UnityEngine.UI
     {
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
 
+        [System.Serializable]
         public partial class ButtonClickedEvent : UnityEvent
         {
         }

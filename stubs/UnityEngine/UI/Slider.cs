@@ -26,6 +26,7 @@ namespace UnityEngine.UI
             }
         }
 
+        [System.Serializable]
         public partial class SliderEvent : UnityEvent<float>
         {
         }

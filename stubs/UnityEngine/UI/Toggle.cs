@@ -21,6 +21,7 @@ namespace UnityEngine.UI
             }
         }
 
+        [System.Serializable]
         public partial class ToggleEvent : UnityEvent<bool>
         {
         }
