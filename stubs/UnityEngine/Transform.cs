@@ -83,7 +83,11 @@ namespace UnityEngine
 		{
 			if (parent == _parent) return;
 			for (var p = parent; p != null; p = p._parent)
-				if (p == this) throw new InvalidOperationException("A transform can't be parented to itself or its child.");
+				if (p == this)
+				{
+					Debug.LogError("A transform can't be parented to itself or its child.");
+					return;
+				}
 			var pos = position;
 			var rot = rotation;
 			var scale = LossyScale;
