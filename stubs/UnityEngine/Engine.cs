@@ -29,6 +29,7 @@ namespace UnityEngine
 			{
 				Time.Advance(deltaTime);
 				RunStarts();
+				SendMouseEvents();
 				foreach (var mb in Live<MonoBehaviour>())
 					if (mb._started && mb._onEnableCalled && !mb._destroyed) Call(mb, "Update");
 				foreach (var co in _coroutines.ToArray())
