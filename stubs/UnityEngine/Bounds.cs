@@ -15,7 +15,6 @@ namespace UnityEngine
         public Vector3 extents
         {
             get { return size / 2f; }
-            set { size = value * 2f; }
         }
 
         public Vector3 min { get { return center - extents; } }

@@ -23,18 +23,6 @@ namespace UnityEngine
         {
         }
 
-        public Vector2 position
-        {
-            get { return new Vector2(x, y); }
-            set { x = value.x; y = value.y; }
-        }
-
-        public Vector2 size
-        {
-            get { return new Vector2(width, height); }
-            set { width = value.x; height = value.y; }
-        }
-
         /// <summary>Setting the centre moves the rectangle and keeps its size.</summary>
         public Vector2 center
         {
@@ -46,8 +34,6 @@ namespace UnityEngine
         public float yMin { get { return System.Math.Min(y, y + height); } }
         public float xMax { get { return System.Math.Max(x, x + width); } }
         public float yMax { get { return System.Math.Max(y, y + height); } }
-        public Vector2 min { get { return new Vector2(xMin, yMin); } }
-        public Vector2 max { get { return new Vector2(xMax, yMax); } }
 
         /// <summary>The lower edges are inside, the upper edges outside.</summary>
         public bool Contains(Vector2 point)
