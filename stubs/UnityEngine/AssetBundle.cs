@@ -49,6 +49,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			_loaded.Clear();
+			_scenes.Clear();
 		}
 	}
 }

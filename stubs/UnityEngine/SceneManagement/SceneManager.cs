@@ -25,7 +25,7 @@ namespace UnityEngine.SceneManagement
 
 		internal static bool IsRegistered(string name)
 		{
-			return name != null && _builders.ContainsKey(name);
+			return name != null && (_builders.ContainsKey(name) || AssetBundle.SceneBuilder(name) != null);
 		}
 
 		public static Scene GetActiveScene()
@@ -77,7 +77,7 @@ namespace UnityEngine.SceneManagement
 				_activeScene = load.Key;
 				try
 				{
-					_builders[load.Key]();
+					(_builders.ContainsKey(load.Key) ? _builders[load.Key] : AssetBundle.SceneBuilder(load.Key))();
 				}
 				catch (Exception e)
 				{
