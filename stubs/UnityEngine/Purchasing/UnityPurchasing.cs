@@ -1,7 +1,7 @@
 // Stand-in for the engine's in-app purchasing package (UnityEngine.Purchasing): the billing
 // service. There is no store here: every product stays unpaid (no receipt), a purchase fails and
-// a restore finds nothing. Only a test's own call to Pay marks a product paid; its next purchase
-// then goes through ProcessPurchase.
+// a restore finds nothing, each answered on the next frame. Only a test's own call to Pay marks a
+// product paid; its next purchase then goes through ProcessPurchase.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -124,6 +124,11 @@ namespace UnityEngine.Purchasing
 
             public void InitiatePurchase(string productId)
             {
+                BillingAnswers.Next(() => Purchase(productId));
+            }
+
+            private void Purchase(string productId)
+            {
                 var product = products.WithID(productId);
                 if (product == null)
                 {
@@ -148,10 +153,35 @@ namespace UnityEngine.Purchasing
 
             public void RestoreTransactions(Action<bool> callback)
             {
-                callback(false);
+                BillingAnswers.Next(() => callback(false));
             }
 
             public void RegisterPurchaseDeferredListener(Action<Product> callback) { }
+        }
+    }
+
+    /// <summary>The store's answers, given on the next frame as a real store answers later.</summary>
+    internal class BillingAnswers : MonoBehaviour
+    {
+        private readonly List<Action> _answers = new List<Action>();
+
+        public static void Next(Action answer)
+        {
+            var service = FindObjectOfType<BillingAnswers>();
+            if (service == null)
+            {
+                service = new GameObject("Billing").AddComponent<BillingAnswers>();
+                DontDestroyOnLoad(service.gameObject);
+            }
+            service._answers.Add(answer);
+        }
+
+        private void Update()
+        {
+            var answers = _answers.ToArray();
+            _answers.Clear();
+            foreach (var answer in answers)
+                answer();
         }
     }
 }
