@@ -53,7 +53,8 @@ public class ScrollRectPanel : MonoBehaviour
     private void AddScrollItem(string id)
     {
         var model = BaseManager<ItemsManager>.Instance.GetModel(id);
-        var scrollItem = (HorizontalScrollItem)Instantiate(_itemPrefab, _content);
+        var scrollItem = Instantiate(_itemPrefab);
+        scrollItem.transform.SetParent(_content, false);
         scrollItem.name = id;
         scrollItem.Position = _items.Count * _itemWidth;
         var icon = scrollItem.GetComponentInChildren<Image>();

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Fungus;
 using UnityEngine;
 using Xunit;
 
@@ -57,5 +58,81 @@ public class ItemsTests : IDisposable
         Assert.Equal(new[] { "ep1_complete" }, manager.QueryModels(m => m.WholeEpisode).Select(m => m.name));
 
         Assert.True(AlphanumComparatorFast.GetComparator().Compare("item2", "item10") < 0);
+    }
+    private static ScrollRectPanel ItemsPanel()
+    {
+        var prefab = new GameObject("ItemPrefab", typeof(HorizontalScrollItem));
+        var panel = new GameObject("Panel");
+        panel.SetActive(false);
+        var scrollRectPanel = panel.AddComponent<ScrollRectPanel>();
+        FungusFlow.Set(scrollRectPanel, "_itemPrefab", prefab.GetComponent<HorizontalScrollItem>(), "_content", panel.transform);
+        panel.SetActive(true);
+        return scrollRectPanel;
+    }
+
+    [Fact]
+    public void ItemCmdGivesAndTakesAnItemThroughThePanel()
+    {
+        var panel = ItemsPanel();
+        var flow = new FungusFlow();
+        flow.Add<ItemCmd>("ItemId", "item2", "Action", ItemCmd.ActionType.Give);
+        var given = flow.Mark();
+        flow.Run();
+
+        Assert.True(given.activeSelf);
+        Assert.Equal("item2", panel.transform.GetChild(0).name);
+        Assert.Equal(new[] { "item2" }, BaseManager<ItemsManager>.Instance.GetModels().Select(m => m.ID));
+        Assert.Equal(new[] { "item1", "item2", "item10" }, BaseManager<ItemsManager>.Instance.GetModels(false).Select(m => m.ID));
+
+        // After a restart the item is still owned, read back from the file.
+        Engine.Reset();
+        Assert.Equal(new[] { "item2" }, BaseManager<ItemsManager>.Instance.GetModels().Select(m => m.ID));
+
+        panel = ItemsPanel();
+        flow = new FungusFlow();
+        flow.Add<ItemCmd>("ItemId", "item2", "Action", ItemCmd.ActionType.Take);
+        var taken = flow.Mark();
+        flow.Run();
+        Assert.True(taken.activeSelf);
+        Assert.Empty(BaseManager<ItemsManager>.Instance.GetModels());
+        Engine.Step(0.1f);
+        Assert.Equal(0, panel.transform.childCount);
+    }
+
+    [Fact]
+    public void GivingAnOwnedItemLogsAnErrorAndGoesOn()
+    {
+        BaseManager<ItemsManager>.Instance.AddItem("item1", () => { }, true);
+        var errors = new System.Collections.Generic.List<string>();
+        Application.logMessageReceived += (condition, stackTrace, type) => { if (type == LogType.Error) errors.Add(condition); };
+        var flow = new FungusFlow();
+        flow.Add<ItemCmd>("ItemId", "item1", "Action", ItemCmd.ActionType.Give);
+        var goneOn = flow.Mark();
+        flow.Run();
+
+        Assert.True(goneOn.activeSelf);
+        Assert.Equal(new[] { "Trying to add item 'item1' which is already exists!" }, errors);
+    }
+
+    [Fact]
+    public void AchievementCmdUnlocksThenChecksTheEpisodeBeforeGoingOn()
+    {
+        foreach (var name in new[] { "ep1_shooter", "ep1_detective", "ep1_complete" })
+            Steamworks.SteamUserStats.ClearAchievement(name);
+        var flow = new FungusFlow();
+        flow.Add<AchievementCmd>("AchievementID", "ep1_shooter");
+        var first = flow.Mark();
+        flow.Run();
+        var steam = BaseManager<SteamAchievementsManager>.Instance;
+        Assert.True(first.activeSelf);
+        Assert.True(steam.HasModel("ep1_shooter"));
+        Assert.False(steam.HasModel("ep1_complete"));
+
+        flow = new FungusFlow();
+        flow.Add<AchievementCmd>("AchievementID", "ep1_detective");
+        var second = flow.Mark();
+        flow.Run();
+        Assert.True(second.activeSelf);
+        Assert.True(steam.HasModel("ep1_complete"));
     }
 }
