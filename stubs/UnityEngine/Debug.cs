@@ -20,11 +20,6 @@ namespace UnityEngine
 			Write(message, LogType.Log, "");
 		}
 
-		public static void LogFormat(string format, params object[] args)
-		{
-			Write(string.Format(format, args), LogType.Log, "");
-		}
-
 		public static void LogWarning(object message)
 		{
 			Write(message, LogType.Warning, "");
