@@ -70,9 +70,11 @@ namespace UnityEngine
 			_coroutines.Clear();
 			_frame = 0;
 			_inFrame = false;
+			_mouseTarget = null;
 			Time.Reset();
 			Input.Reset();
 			Screen.Reset();
+			Cursor.Reset();
 			Handheld.Reset();
 			SystemInfo.Reset();
 			PlayerPrefs.Reset();
