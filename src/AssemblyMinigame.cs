@@ -159,11 +159,8 @@ public class AssemblyMinigame : MiniGameBase
         var sign1 = GetSign(pos1);
         var sign2 = GetSign(pos2);
 
-        // Swaps the two slot entries by addition and subtraction without a temporary; e.g. 1 and 3
-        // become 4, then 1, then 3.
-        _positions[pos1] += _positions[pos2];
-        _positions[pos2] = _positions[pos1] - _positions[pos2];
-        _positions[pos1] -= _positions[pos2];
+        // Swaps the two slot entries; a slot swapped with itself keeps its sign.
+        (_positions[pos1], _positions[pos2]) = (_positions[pos2], _positions[pos1]);
 
         // Positions are captured before moving so the final snap puts each sign exactly at the
         // other's starting spot.
@@ -294,9 +291,9 @@ public class AssemblyMinigame : MiniGameBase
         }
         for (int i = 0; i < Signs.Length; i++)
         {
-            // Swaps through the fast path so the signs reach their target slots without animation
-            // before the final fade.
-            Enumerate(SwapSign(_positions[i], TruePositions[i], true));
+            // Swaps through the fast path, slot i with the slot holding its target sign, so the
+            // signs reach their target slots without animation before the final fade.
+            Enumerate(SwapSign(i, Array.IndexOf(_positions, TruePositions[i]), true));
         }
 
         StartCoroutine(FadeThis(Step2FadeOut, Step2FadeIn, FadeOutSpeed, OnComplete));

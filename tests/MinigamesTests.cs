@@ -1,0 +1,211 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Fungus;
+using UnityEngine;
+using Xunit;
+
+public class MinigamesTests
+{
+    /// <summary>Counts the runs of its block: one block per Fungus message a minigame sends.</summary>
+    public class Count : Command
+    {
+        public int N;
+
+        public override void OnEnter()
+        {
+            N++;
+            Continue();
+        }
+    }
+
+    private readonly FungusFlow _flow;
+    private readonly Dictionary<string, Count> _sent = new Dictionary<string, Count>();
+
+    // Scene: a 1000x1000 screen seen by a camera at the origin (100 pixels a world unit), a
+    // flowchart that counts the messages "done", "fail", "mistake" and "accuracy".
+    public MinigamesTests()
+    {
+        Engine.Reset();
+        Screen.width = 1000;
+        Screen.height = 1000;
+        Make<Camera>("Main Camera").gameObject.tag = "MainCamera";
+        _flow = new FungusFlow("Story");
+        foreach (var message in new[] { "done", "fail", "mistake", "accuracy" })
+        {
+            _flow.Handler<MessageReceived>("message", message);
+            _sent[message] = _flow.Add<Count>();
+        }
+    }
+
+    private int Sent(string message)
+    {
+        return _sent[message].N;
+    }
+
+    /// <summary>A new object with the component, its fields set before Awake, as a scene loads it.</summary>
+    private static T Make<T>(string name, Transform parent = null, params object[] fields) where T : Component
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        go.transform.SetParent(parent, false);
+        var component = go.GetComponent<T>() ?? go.AddComponent<T>();
+        FungusFlow.Set(component, fields);
+        go.SetActive(true);
+        return component;
+    }
+
+    private static T Game<T>(params object[] fields) where T : MiniGameBase
+    {
+        return Make<T>("Game", null, fields.Concat(new object[] { "CompleteMessage", "done", "FailedMessage", "fail", "MistakeMessage", "mistake" }).ToArray());
+    }
+
+    /// <summary>Runs a block with the command, as the story does.</summary>
+    private Count Run<T>(params object[] fields) where T : Command
+    {
+        _flow.Block = _flow.GameObject.AddComponent<Block>();
+        _flow.Add<T>(fields);
+        var after = _flow.Add<Count>();
+        _flow.Run(3);
+        return after;
+    }
+
+    private void Enable(MiniGameBase game, bool active = true)
+    {
+        Run<EnableMinigameCmd>("Minigame", game, "Active", new BooleanData(active));
+    }
+
+    private static void Mouse(float x, float y)
+    {
+        Input.mousePosition = new Vector3(x * 100 + 500, y * 100 + 500);
+    }
+
+    /// <summary>Presses at from, moves to each point a frame at a time, releases, steps frames.</summary>
+    private static void Swipe(Vector2 from, params Vector2[] to)
+    {
+        Mouse(from.x, from.y);
+        Input.SetMouseButton(0, true);
+        Engine.Step(0.1f);
+        foreach (var point in to)
+        {
+            Mouse(point.x, point.y);
+            Engine.Step(0.1f);
+        }
+        Input.SetMouseButton(0, false);
+        FungusFlow.Steps(6);
+    }
+
+    private static AnimationClip Clip(string name, float length, string eventName = null)
+    {
+        var clip = new AnimationClip { name = name, length = length };
+        if (eventName != null)
+            clip.events = new[] { new AnimationEvent { functionName = eventName, time = length } };
+        return clip;
+    }
+
+    private static Animator Animate(Component on, params AnimationClip[] clips)
+    {
+        var animator = on.GetComponent<Animator>() ?? on.gameObject.AddComponent<Animator>();
+        animator.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = clips };
+        return animator;
+    }
+
+    [Fact]
+    public void EnableMinigameCmdSwitchesTheMinigame()
+    {
+        var game = Game<MiniGameBase>();
+        Enable(game);
+        Assert.True(game.Active);
+        Enable(game, false);
+        Assert.False(game.Active);
+        // No minigame: the block goes on.
+        Assert.Equal(1, Run<EnableMinigameCmd>("Active", new BooleanData(true)).N);
+    }
+
+    [Fact]
+    public void AssemblyIsSolvedByTheSlotButtonsFailsOnTimeAndSkips()
+    {
+        var signs = new Transform[4];
+        for (int i = 0; i < 4; i++)
+        {
+            signs[i] = new GameObject("Sign" + i).transform;
+            signs[i].localPosition = new Vector3(i, 0);
+        }
+        var gui = new GameObject("GUI");
+        var game = Game<AssemblyMinigame>("Signs", signs, "GUI", gui, "RotateSpeed", 1000f, "SwapSpeed", 100f,
+            "FadeInSpeed", 10f, "FadeOutSpeed", 10f, "FailAfterSeconds", 1f, "Step1FadeIn", new AlphaModifier[0],
+            "Step2FadeIn", new AlphaModifier[0], "Step2FadeOut", new AlphaModifier[0],
+            "TrueRotations", new[] { 0, 1, 2, 3 }, "TruePositions", new[] { 1, 2, 3, 0 });
+        Func<int, int> at = slot => Array.FindIndex(signs, s => (s.localPosition - new Vector3(slot, 0)).magnitude < 0.01f);
+        Func<int, int> turns = sign => ((int)Math.Round(-signs[sign].localRotation.eulerAngles.z / 90) % 4 + 4) % 4;
+
+        Enable(game);
+        FungusFlow.Steps(11);
+        Assert.Equal(1, Sent("fail"));
+        game.Skip();
+        FungusFlow.Steps(2);
+        Assert.Equal(1, Sent("done"));
+        for (int slot = 0; slot < 4; slot++)
+        {
+            Assert.Equal(game.TruePositions[slot], at(slot));
+            Assert.Equal(game.TrueRotations[slot], turns(slot));
+        }
+
+        game.FailAfterSeconds = 100;
+        Enable(game);
+        FungusFlow.Steps(2);
+        Assert.True(gui.activeSelf);
+        for (int slot = 0; slot < 4; slot++)
+        {
+            for (int n = 0; n < 4 && turns(at(slot)) != game.TrueRotations[at(slot)]; n++)
+            {
+                game.OnRotateSign(slot);
+                FungusFlow.Steps(2);
+            }
+        }
+        Func<int, int> rank = slot => Array.IndexOf(game.TruePositions, at(slot));
+        for (int k = 0; k < 9; k++)
+        {
+            if (rank(k % 3) > rank(k % 3 + 1))
+            {
+                game.OnSwapSign(k % 3);
+                FungusFlow.Steps(2);
+            }
+        }
+        FungusFlow.Steps(2);
+        Assert.Equal(2, Sent("done"));
+        Assert.False(gui.activeSelf);
+        Assert.Equal(1, Sent("fail"));
+    }
+
+    [Fact]
+    public void GlyphDrawingCompletesOrFailsAndSwitchesTheTrack()
+    {
+        // The canvas maps glyph unit (x, y) to screen pixel (x + 372, y + 372).
+        var track = new GameObject("Track");
+        track.SetActive(false);
+        var canvas = Game<GlyphCanvas>("Size", 2.56f,
+            "ExamplePen", new GameObject("Pen").transform, "ExampleTrack", track);
+        Run<GlyphSelect>("Canvas", canvas, "CurrentGlyph", "cross", "ShowExample", false);
+        Assert.True(canvas.Active && canvas.Ready);
+        Assert.False(track.activeSelf);
+        Assert.Equal(1, Run<GlyphParameter>("Canvas", canvas, "ShowExampleTrack", true).N);
+        Engine.Step(0.1f);
+        Assert.True(track.activeSelf);
+
+        Action<float, float, float, float> stroke = (x1, y1, x2, y2) => Swipe(new Vector2((x1 - 128) / 100, (y1 - 128) / 100),
+            Enumerable.Range(1, 8).Select(i => new Vector2((x1 + (x2 - x1) * i / 8 - 128) / 100, (y1 + (y2 - y1) * i / 8 - 128) / 100)).ToArray());
+        stroke(40, 40, 216, 216);
+        stroke(40, 216, 216, 40);
+        Assert.Equal(1, Sent("fail"));
+        Assert.Equal(0, Sent("done"));
+        stroke(128, 32, 128, 224);
+        stroke(32, 128, 224, 128);
+        Assert.Equal(1, Sent("done"));
+        Assert.False(canvas.Active);
+
+        // No canvas: the block stops at the command.
+        Assert.Equal(0, Run<GlyphSelect>().N);
+        Assert.Equal(0, Run<GlyphParameter>().N);
+    }
+}
