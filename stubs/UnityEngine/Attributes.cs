@@ -68,6 +68,18 @@ namespace UnityEngine
 		}
 	}
 
+	public sealed class SpaceAttribute : PropertyAttribute
+	{
+		public SpaceAttribute(float height)
+		{
+		}
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class HideInInspector : Attribute
+	{
+	}
+
 	public sealed class TextAreaAttribute : PropertyAttribute
 	{
 		public TextAreaAttribute(int minLines, int maxLines)
