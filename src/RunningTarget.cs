@@ -22,6 +22,7 @@ public class RunningTarget : MonoBehaviour
     {
         // Undoes any fall offset still left over, so the target returns to its upright spot.
         transform.localPosition += new Vector3(_gap, 0, 0);
+        _gap = 0;
     }
 
     private void Awake()
@@ -74,6 +75,7 @@ public class RunningTarget : MonoBehaviour
             }
             // Corrects the overshoot of the last step, where _gap went below zero.
             transform.localPosition += new Vector3(_gap, 0, 0);
+            _gap = 0;
         }
     }
 }
