@@ -14,6 +14,8 @@ namespace UnityEngine
 	{
 		private static readonly object Skip = new object();
 
+		/// <summary>Without a parent the copy stands where the original stands in the world; with a
+		/// parent it keeps the original's local values, unless a world position and rotation are given.</summary>
 		internal static T Instantiate<T>(T original, Transform parent, bool placed, Vector3 position, Quaternion rotation) where T : Object
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
@@ -32,11 +34,14 @@ namespace UnityEngine
 				if (pair.Key is Component) CopyFields(pair.Key, pair.Value, map);
 			root.name = source.name + "(Clone)";
 			var tr = root.transform;
-			if (placed)
+			if (parent != null || placed)
 			{
 				tr.SetParent(parent, false);
-				tr.position = position;
-				tr.rotation = rotation;
+				if (placed)
+				{
+					tr.position = position;
+					tr.rotation = rotation;
+				}
 			}
 			else
 			{

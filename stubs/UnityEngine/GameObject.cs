@@ -36,6 +36,11 @@ namespace UnityEngine
 			get { return (Transform)_components[0]; }
 		}
 
+		public GameObject gameObject
+		{
+			get { return this; }
+		}
+
 		public string tag
 		{
 			get { return _tag; }
