@@ -334,7 +334,7 @@ public class MinigamesTests
         {
             Input.mousePosition = new Vector3(550, 500);
             game.OnBeginDrag(data);
-            Input.mousePosition = new Vector3(500 + 50 * Mathf.Cos(degrees * Mathf.Deg2Rad), 500 + 50 * Mathf.Sin(degrees * Mathf.Deg2Rad));
+            Input.mousePosition = new Vector3(500 + 50 * (float)Math.Cos(degrees * Math.PI / 180), 500 + 50 * (float)Math.Sin(degrees * Math.PI / 180));
             game.OnDrag(data);
             game.OnEndDrag(data);
             FungusFlow.Steps(7);
