@@ -10,7 +10,6 @@ namespace UnityEngine
 		[NonSerialized] internal readonly List<Component> _components = new List<Component>();
 		[NonSerialized] internal bool _activeSelf = true;
 		[NonSerialized] internal bool _isAsset;
-		[NonSerialized] internal bool _keepOnLoad;
 		[NonSerialized] private string _tag = "Untagged";
 
 		public GameObject() : this("New Game Object")

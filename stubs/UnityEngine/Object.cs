@@ -64,14 +64,6 @@ namespace UnityEngine
 			Engine.ScheduleDestroy(obj);
 		}
 
-		/// <summary>Keeps the root of the target's GameObject when a new scene loads.</summary>
-		public static void DontDestroyOnLoad(Object target)
-		{
-			var go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go == null) return;
-			go.transform.Root.gameObject._keepOnLoad = true;
-		}
-
 		/// <summary>Clones a GameObject tree (or the tree of a component's GameObject); references
 		/// inside the tree point at the clones.</summary>
 		public static T Instantiate<T>(T original) where T : Object

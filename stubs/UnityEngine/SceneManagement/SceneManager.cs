@@ -1,6 +1,6 @@
 // Stand-in for the engine's SceneManager: the host registers a builder per scene name
 // (RegisterScene); loading a scene, at the end of the frame, destroys the old scene's objects (not
-// prefabs, not those kept by DontDestroyOnLoad) and runs the new scene's builder.
+// prefabs) and runs the new scene's builder.
 using System;
 using System.Collections.Generic;
 
@@ -71,7 +71,7 @@ namespace UnityEngine.SceneManagement
 				_pending.RemoveAt(0);
 				foreach (var obj in Engine.AllObjects())
 				{
-					if (obj is GameObject go && go.transform._parent == null && !go._isAsset && !go._keepOnLoad)
+					if (obj is GameObject go && go.transform._parent == null && !go._isAsset)
 						Engine.DestroyNow(go);
 				}
 				_activeScene = load.Key;
