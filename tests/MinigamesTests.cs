@@ -39,10 +39,7 @@ public class MinigamesTests
         }
     }
 
-    private int Sent(string message)
-    {
-        return _sent[message].N;
-    }
+    private int Sent(string message) => _sent[message].N;
 
     /// <summary>A new inactive object at (x, y), with a box collider if asked.</summary>
     private static GameObject Obj(string name, float x = 0, float y = 0, bool collider = false)
@@ -89,14 +86,11 @@ public class MinigamesTests
         Input.mousePosition = new Vector3(x * 100 + 500, y * 100 + 500);
     }
 
-    private static void Click(float x, float y)
-    {
-        Swipe(new Vector2(x, y));
-    }
+    private static void Click(float x, float y) => Swipe(new Vector2(x, y));
 
     private static void Near(Vector3 expected, Vector3 actual)
     {
-        Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual);
+        Assert.True((expected - actual).magnitude < 0.01f);
     }
 
     /// <summary>Presses at from, moves to each point a frame at a time, releases, steps frames.</summary>
@@ -205,8 +199,8 @@ public class MinigamesTests
         track.SetActive(false);
         var canvas = Game<GlyphCanvas>("Size", 2.56f,
             "ExamplePen", new GameObject("Pen").transform, "ExampleTrack", track);
-        Run<GlyphSelect>("Canvas", canvas, "CurrentGlyph", "cross", "ShowExample", false);
-        Assert.True(canvas.Active && canvas.Ready);
+        Run<GlyphSelect>("Canvas", canvas, "CurrentGlyph", "cross", "ShowExample", false, "UseDefaultExampleShowSettings", false, "ExampleSpeed", 7f);
+        Assert.True(canvas.Active && canvas.Ready && canvas.Speed == 7);
         Assert.False(track.activeSelf);
         Assert.Equal(1, Run<GlyphParameter>("Canvas", canvas, "ShowExampleTrack", true).N);
         Engine.Step(0.1f);
@@ -462,15 +456,11 @@ public class MinigamesTests
         // Out of ammo; a click while the shot still plays does not fire.
         Enable(game);
         Mouse(0, 3);
-        for (int i = 0; i < 2; i++)
+        foreach (var pressed in new[] { true, false, true, false, false, false, false })
         {
-            Input.SetMouseButton(0, i == 0);
+            Input.SetMouseButton(0, pressed);
             Engine.Step(0.1f);
         }
-        Input.SetMouseButton(0, true);
-        Engine.Step(0.1f);
-        Input.SetMouseButton(0, false);
-        FungusFlow.Steps(4);
         Assert.Equal(2, game.Ammo.Count(a => a.activeSelf));
         // The fall left over from the first round is undone once.
         Near(new Vector3(-2, 0), targets[0].transform.position);
