@@ -14,8 +14,8 @@ namespace Fungus {
         public int DLCNumber;
         public DLCStatus Status;
         /// <summary>
-        /// When false, the condition is always false, whatever the status is. The summary still
-        /// shows "!=", but the code does not test inequality.
+        /// When true, the status must match; when false, it must differ, as the summary's "!="
+        /// shows.
         /// </summary>
         public bool BooleanData;
 
@@ -35,8 +35,8 @@ namespace Fungus {
 
         public bool EvaluateCondition()
         {             
-            // Needs both a matching status and BooleanData set to true.
-            return DLCManager.GetStatus(DLCNumber) == Status && BooleanData;
+            // True when a matching status is wanted and found, or a differing one is wanted and found.
+            return (DLCManager.GetStatus(DLCNumber) == Status) == BooleanData;
         }
 
         protected void EvaluateAndContinue()
