@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Singleton base of the managers. Instance takes the scene's component of type T, or creates one
-/// on a new GameObject named after T, and runs Initialize once for that instance. Subclasses keep
+/// on a new GameObject named after T, keeps it across scene loads, and runs Initialize once for that instance. Subclasses keep
 /// their own Awake methods, so nothing here depends on an Awake being called.
 /// </summary>
 public class BaseManager<T> : MonoBehaviour where T : BaseManager<T>
@@ -23,6 +23,7 @@ public class BaseManager<T> : MonoBehaviour where T : BaseManager<T>
 				_instance = FindObjectOfType<T>();
 				if (_instance == null)
 					_instance = new GameObject(typeof(T).Name).AddComponent<T>();
+				DontDestroyOnLoad(_instance.gameObject);
 			}
 			if (!_instance._initialized)
 			{

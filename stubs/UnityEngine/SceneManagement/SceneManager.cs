@@ -71,7 +71,7 @@ namespace UnityEngine.SceneManagement
 				_pending.RemoveAt(0);
 				foreach (var obj in Engine.AllObjects())
 				{
-					if (obj is GameObject go && go.transform._parent == null && !go._isAsset)
+					if (obj is GameObject go && go.transform._parent == null && !go._isAsset && !go._keepOnLoad)
 						Engine.DestroyNow(go);
 				}
 				_activeScene = load.Key;
