@@ -221,4 +221,67 @@ public class MinigamesTests
         Assert.Equal(0, Run<GlyphSelect>().N);
         Assert.Equal(0, Run<GlyphParameter>().N);
     }
+
+    [Fact]
+    public void ElixirTakesItsIngredientsInOrderAndResetsOnAWrongOne()
+    {
+        var big = Add<SpriteRenderer>(Obj("Big"));
+        var small = Add<SpriteRenderer>(Obj("Small"));
+        var game = Game<ElixirMinigame>("BigFlask", big, "SmallFlask", small);
+        var a = Add<Ingredient>(Obj("A", -2, 0, true), "Minigame", game, "Weight", new Vector3(2, 1, 1));
+        var b = Add<Ingredient>(Obj("B", 2, 0, true), "Minigame", game, "Weight", new Vector3(1, 1, 2));
+        game.IngredientsOrder = new[]
+        {
+            new ElixirMinigame.IngredientOrder { CurrentIngredient = a, Portion = 2 },
+            new ElixirMinigame.IngredientOrder { CurrentIngredient = b, Portion = 1 }
+        };
+        Enable(game);
+        Click(-2, 0);
+        Assert.Equal(0.5f, big.color.g, 3);
+        Click(2, 0);
+        Assert.Equal(1, Sent("fail"));
+        Assert.True(big.color == Color.white);
+        Click(-2, 0);
+        Click(-2, 0);
+        Click(2, 0);
+        Assert.Equal(1, Sent("done"));
+        Near(new Vector3(1, 0.25f, 0.5f), new Vector3(big.color.r, big.color.g, big.color.b));
+        Near(new Vector3(0.25f, 1, 0.5f), new Vector3(small.color.r, small.color.g, small.color.b));
+    }
+
+    [Fact]
+    public void RunesArePlacedSwappedOrReturnedHelpedAndSkipped()
+    {
+        // Target places at (-2, 2) and (2, 2); stack cells at (-0.3, -1.7), (-0.3, -3.1) and, for the fake, (1.1, -2.4).
+        Func<float, (RunesCircleMinigame, DraggableRune[])> build = fail =>
+        {
+            var runes = new[] { Add<DraggableRune>(Obj("R0", -2, 2, true)), Add<DraggableRune>(Obj("R1", 2, 2, true)) };
+            return (Game<RunesCircleMinigame>("Runes", runes, "FakeRunes", new[] { Add<DraggableRune>(Obj("Fake", 0, 3, true)) },
+                "RuneStackStart", Obj("Stack", -1, -1).transform, "FailAfterSeconds", fail), runes);
+        };
+        var (game, r) = build(100);
+        Enable(game);
+        Near(new Vector3(-0.3f, -1.7f), r[0].transform.position);
+        Swipe(new Vector2(-0.3f, -1.7f), new Vector2(5, 0));
+        Near(new Vector3(-0.3f, -1.7f), r[0].transform.position);
+        Swipe(new Vector2(-0.3f, -1.7f), new Vector2(2, 2));
+        Near(new Vector3(2, 2), r[0].transform.position);
+        Swipe(new Vector2(-0.3f, -3.1f), new Vector2(2.2f, 2));
+        Near(new Vector3(2, 2), r[1].transform.position);
+        Near(new Vector3(-0.3f, -3.1f), r[0].transform.position);
+        Assert.Equal(0, Sent("done"));
+        Swipe(new Vector2(-0.3f, -3.1f), new Vector2(-2, 2.5f));
+        Assert.Equal(1, Sent("done"));
+
+        (game, r) = build(1);
+        Enable(game);
+        game.Help(1);
+        FungusFlow.Steps(11);
+        Assert.Equal(1, r.Count(rune => rune.transform.position.y == 2));
+        Assert.Equal(1, Sent("fail"));
+        game.Skip();
+        FungusFlow.Steps(21);
+        Assert.Equal(2, r.Count(rune => rune.transform.position.y == 2));
+        Assert.Equal(2, Sent("done"));
+    }
 }
