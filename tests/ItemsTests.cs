@@ -43,7 +43,7 @@ public class ItemsTests : IDisposable
     }
 
     [Fact]
-    public void SteamAchievementsLoadInNaturalOrderAndLogADuplicateName()
+    public void SteamAchievementsKeepOwnershipOnThePlatform()
     {
         var manager = BaseManager<SteamAchievementsManager>.Instance;
         manager.LoadModels();
