@@ -64,19 +64,16 @@ namespace UnityEngine
 			Engine.ScheduleDestroy(obj);
 		}
 
-		/// <summary>Keeps the root of the target's GameObject when a new scene loads.</summary>
-		public static void DontDestroyOnLoad(Object target)
-		{
-			var go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go == null) return;
-			go.transform.Root.gameObject._keepOnLoad = true;
-		}
-
 		/// <summary>Clones a GameObject tree (or the tree of a component's GameObject); references
 		/// inside the tree point at the clones.</summary>
 		public static T Instantiate<T>(T original) where T : Object
 		{
 			return Cloner.Instantiate(original, null, false, default(Vector3), default(Quaternion));
+		}
+
+		public static T Instantiate<T>(T original, Transform parent) where T : Object
+		{
+			return Cloner.Instantiate(original, parent, false, default(Vector3), default(Quaternion));
 		}
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
