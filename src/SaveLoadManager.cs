@@ -648,7 +648,7 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
     }
 
 
-    private static JOPair GetPairFromFungVar(Variable v)
+    private static JOPair GetPairFromFungVar(Fungus.Variable v)
     {
         // Matches on the exact runtime type name, so subclasses of these variable types are saved
         // as the string "unknown".
