@@ -331,9 +331,9 @@ public class EffectsTests
         };
         Application.platform = RuntimePlatform.Android;
         start();
-        Assert.Null(Cursor.Texture);
+        Assert.Null(Cursor.CurrentTexture);
         Engine.Reset();
-        Assert.Same(start(), Cursor.Texture);
+        Assert.Same(start(), Cursor.CurrentTexture);
         GraphicsManager.CursorVisible = false;
         Assert.False(Cursor.visible);
     }

@@ -1,5 +1,4 @@
-// Stand-in for the engine's Cursor: the mouse pointer's visibility and image, kept for the host and
-// tests to read; nothing is drawn.
+// Stand-in for the engine's Cursor: visibility, and the cursor image set last (recorded).
 namespace UnityEngine
 {
 	public enum CursorMode
@@ -12,18 +11,22 @@ namespace UnityEngine
 	{
 		public static bool visible { get; set; } = true;
 
-		/// <summary>The image last set (a record for the host and tests; not an engine member).</summary>
-		public static Texture2D Texture { get; private set; }
+		/// <summary>Recorded by SetCursor.</summary>
+		public static Texture2D CurrentTexture { get; private set; }
+		public static Vector2 CurrentHotspot { get; private set; }
+		public static CursorMode CurrentMode { get; private set; }
 
 		public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
 		{
-			Texture = texture;
+			CurrentTexture = texture;
+			CurrentHotspot = hotspot;
+			CurrentMode = cursorMode;
 		}
 
 		internal static void Reset()
 		{
 			visible = true;
-			Texture = null;
+			SetCursor(null, default(Vector2), CursorMode.Auto);
 		}
 	}
 }

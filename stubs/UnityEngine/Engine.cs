@@ -29,6 +29,7 @@ namespace UnityEngine
 			{
 				Time.Advance(deltaTime);
 				RunStarts();
+				SendMouseEvents();
 				foreach (var mb in Live<MonoBehaviour>())
 					if (mb._started && mb._onEnableCalled && !mb._destroyed) Call(mb, "Update");
 				foreach (var co in _coroutines.ToArray())
@@ -69,11 +70,12 @@ namespace UnityEngine
 			_coroutines.Clear();
 			_frame = 0;
 			_inFrame = false;
+			_mouseTarget = null;
 			Time.Reset();
 			Input.Reset();
 			Screen.Reset();
-			Handheld.Reset();
 			Cursor.Reset();
+			Handheld.Reset();
 			SystemInfo.Reset();
 			PlayerPrefs.Reset();
 			Resources.Reset();
