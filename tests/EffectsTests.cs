@@ -275,7 +275,7 @@ public class EffectsTests
     public void MovieDataRoundTripsAndUnknownNamesGiveNull()
     {
         Videos();
-        var json = JSONValue.Parse(Resources.Load<TextAsset>("movies").text).Array[0];
+        var json = JSONValue.Parse(Resources.Load<TextAsset>("movies").text).Array.First();
         Assert.Equal(json.ToString(), VideoManager.GetMovieData("intro").ToJson().ToString());
         Assert.Null(VideoManager.GetMovieData("outro"));
     }
