@@ -223,6 +223,62 @@ public class MinigamesTests
     }
 
     [Fact]
+    public void BeltsTightenInOrderResetOnAMistakeAndCompleteOnTheLastAnimation()
+    {
+        var belts = new Belt[2];
+        for (int i = 0; i < 2; i++)
+        {
+            var go = Obj("Belt" + i);
+            Animate(go, Clip("success", 0.2f, "AnimationEnded"), Clip("fail", 0.2f));
+            belts[i] = Add<Belt>(go, "LeftBelt", Add<BeltPart>(Obj("Left", -1, i * 2, true), "MoveDistance", -0.1f),
+                "RightBelt", Add<BeltPart>(Obj("Right", 1, i * 2, true), "MoveDistance", 0.1f), "CorrectPosition", 2 - i, "MaxPosition", 3);
+        }
+        var game = Game<BeltsMinigame>("Belts", belts, "MeriamAnimator", Add<Animator>(Obj("Meriam")));
+        Enable(game);
+        Click(1, 2);
+        Assert.Equal(1, Sent("fail"));
+        Click(1, 0);
+        Click(1, 0);
+        Near(new Vector3(1.2f, 0), belts[0].RightBelt.transform.position);
+        Click(1, 0);
+        Assert.Equal(2, Sent("fail"));
+        Near(new Vector3(1, 0), belts[0].RightBelt.transform.position);
+        Click(1, 0);
+        Click(1, 0);
+        Assert.Equal(0, Sent("done"));
+        Click(1, 2);
+        Assert.Equal(1, Sent("done"));
+        game.Skip();
+        Assert.Equal(2, Sent("done"));
+    }
+
+    [Fact]
+    public void ChainsBreakInOrderAndTheLastBreakCompletes()
+    {
+        var prefab = Engine.CreatePrefab("Pointer").AddComponent<LinePointer>();
+        var chains = new Chain[2];
+        for (int i = 0; i < 2; i++)
+        {
+            var go = Obj("Chain" + i);
+            Animate(go, Clip("play", 0.3f, "BreakChainEvent"));
+            chains[i] = Add<Chain>(go, "Points", new[] { Obj("A", -1, i * 2 - 1).transform, Obj("B", 1, i * 2 - 1).transform });
+        }
+        var game = Game<ChainsMinigame>("PointerPrefab", prefab, "Chains", chains);
+        Enable(game);
+        Func<Color> pointer = () => game.transform.GetChild(game.transform.childCount - 1).GetComponent<ParticleSystem>().startColor;
+        // Across the second chain first: a miss.
+        Swipe(new Vector2(0, 0), new Vector2(0, 2));
+        Assert.True(pointer() == Color.red);
+        Assert.False(chains[1].IsRemoving);
+        Swipe(new Vector2(0, -2), new Vector2(0, 0));
+        Assert.True(pointer() == Color.yellow);
+        Assert.True(chains[0].IsRemoving);
+        Assert.Equal(0, Sent("done"));
+        Swipe(new Vector2(0, 0), new Vector2(0, 2));
+        Assert.Equal(1, Sent("done"));
+    }
+
+    [Fact]
     public void ElixirTakesItsIngredientsInOrderAndResetsOnAWrongOne()
     {
         var big = Add<SpriteRenderer>(Obj("Big"));
@@ -247,6 +303,51 @@ public class MinigamesTests
         Assert.Equal(1, Sent("done"));
         Near(new Vector3(1, 0.25f, 0.5f), new Vector3(big.color.r, big.color.g, big.color.b));
         Near(new Vector3(0.25f, 1, 0.5f), new Vector3(small.color.r, small.color.g, small.color.b));
+    }
+
+    [Fact]
+    public void RotationRingsTurnSnapAndUnlockFailOnTimeAndSkip()
+    {
+        var parts = new[]
+        {
+            Add<RotatingPart>(Obj("Inner"), "ScalesMinRadius", 0f, "ScalesMaxRadius", 100f),
+            Add<RotatingPart>(Obj("Outer"), "ScalesMinRadius", 100f, "ScalesMaxRadius", 200f)
+        };
+        parts[0].transform.eulerAngles = new Vector3(0, 0, 90);
+        var lockObject = Obj("Lock");
+        var game = Game<RotationMinigame>("FailAfterSeconds", 2f, "FadeDuration", 0.5f, "MainAlpha", Add<AlphaModifier>(Obj("Alpha")),
+            "Lock", lockObject, "RotatingParts", parts);
+        // A screen-space object: the rings are picked by pixel distance from its centre.
+        game.transform.position = new Vector3(500, 500);
+        Enable(game);
+        FungusFlow.Steps(21);
+        Assert.Equal(1, Sent("fail"));
+
+        var data = new PointerEventData(null);
+        Action<float> drag = degrees =>
+        {
+            Input.mousePosition = new Vector3(550, 500);
+            game.OnBeginDrag(data);
+            Input.mousePosition = new Vector3(500 + 50 * (float)Math.Cos(degrees * Math.PI / 180), 500 + 50 * (float)Math.Sin(degrees * Math.PI / 180));
+            game.OnDrag(data);
+            game.OnEndDrag(data);
+            FungusFlow.Steps(7);
+        };
+        Func<RotatingPart, float> z = part => (float)Math.Abs(Math.IEEERemainder(part.transform.eulerAngles.z, 360));
+        drag(-40);
+        Assert.Equal(60, z(parts[0]), 2);
+        Assert.False(lockObject.activeSelf);
+        drag(-55);
+        Assert.Equal(0, z(parts[0]), 2);
+        Assert.True(lockObject.activeSelf);
+        Assert.Equal(1, Sent("done"));
+
+        parts[1].transform.eulerAngles = new Vector3(0, 0, 40);
+        game.Skip();
+        FungusFlow.Steps(26);
+        Assert.Equal(0, z(parts[1]), 2);
+        Assert.Equal(2, Sent("done"));
+        Assert.Equal(1, Sent("fail"));
     }
 
     [Fact]
@@ -283,5 +384,93 @@ public class MinigamesTests
         FungusFlow.Steps(21);
         Assert.Equal(2, r.Count(rune => rune.transform.position.y == 2));
         Assert.Equal(2, Sent("done"));
+    }
+
+    private static ShootMinigame Shooting(ShootTargetFactory factory, params object[] fields)
+    {
+        var gun = Obj("Gun");
+        gun.transform.SetParent(Add<Transform>(Obj("Arm")), false);
+        var animator = Animate(gun, Clip("gun_wait", 1), Clip("shot", 0.5f));
+        gun.SetActive(true);
+        return Game<ShootMinigame>(fields.Concat(new object[] { "Factory", factory, "Gun", gun.transform, "GunAnimator", animator,
+            "Cross", Obj("Cross").transform, "UI", Obj("UI"), "Ammo", new[] { Obj("Ammo0"), Obj("Ammo1"), Obj("Ammo2") },
+            "CheckAmmoDelay", 0.3f, "CheckScoreDelay", 0.3f }).ToArray());
+    }
+
+    [Fact]
+    public void ShootingBottlesScoresHitsAndRethrowsMisses()
+    {
+        var prefab = Engine.CreatePrefab("Bottle");
+        prefab.AddComponent<BoxCollider2D>();
+        prefab.AddComponent<SpriteRenderer>();
+        prefab.AddComponent<Rigidbody2D>();
+        var bottle = prefab.AddComponent<FlyingBottle>();
+        FungusFlow.Set(bottle, "DestroyHeight", -6f, "Debris", new SpriteRenderer[0]);
+        var factory = Add<ShootBottlesFactory>(Obj("Factory", 0, -5), "BottlesPrefabs", new[] { bottle }, "ThrowDelay", 0.2f,
+            "MinThrowForce", 10f, "MaxThrowForce", 10f);
+        var game = Shooting(factory, "WinScore", 2);
+        Enable(game);
+        Func<FlyingBottle> flying = () => UnityEngine.Object.FindObjectsOfType<FlyingBottle>().LastOrDefault();
+        Action shoot = () => Click(flying().transform.position.x, flying().transform.position.y);
+        FungusFlow.Steps(5);
+        var first = flying();
+        shoot();
+        Assert.False(first.GetComponent<SpriteRenderer>().enabled);
+        Assert.Equal(1, game.GoodScore);
+        Assert.False(game.Ammo[0].activeSelf);
+        // The broken bottle falls away, the next one is thrown and missed, and another comes.
+        FungusFlow.Steps(25);
+        var missed = flying();
+        Assert.True(first == null && missed != null);
+        FungusFlow.Steps(25);
+        Assert.True(missed == null && flying() != null);
+        shoot();
+        Assert.Equal(1, Sent("done"));
+        Assert.False(game.Active);
+    }
+
+    [Fact]
+    public void ShootingTargetsScoresGoodAndBadAndCountsAmmo()
+    {
+        var targets = new[] { true, false }.Select(good =>
+        {
+            var go = Obj(good ? "Good" : "Bad", good ? -2 : 2, 0, true);
+            go.AddComponent<Animator>();
+            return Add<RunningTarget>(go, "GoodPoints", good, "FallDistance", 1f, "FallTime", 0.2f);
+        }).ToArray();
+        var game = Shooting(Add<ShootJekiFactory>(Obj("Factory"), "Targets", targets), "WinScore", 2, "LoseScore", 1,
+            "ShootingAccuracy", 2, "MessageOnAccuracy", "accuracy");
+        Enable(game);
+        Click(-2, 0);
+        Near(new Vector3(-3, 0), targets[0].transform.position);
+        Click(-3, 0);
+        Assert.Equal(2, game.GoodScore);
+        Assert.Equal(1, Sent("accuracy"));
+        Assert.Equal(0, Sent("done"));
+        Assert.False(game.Active);
+
+        Enable(game);
+        Click(2, 0);
+        Assert.Equal(1, Sent("fail"));
+
+        // Out of ammo; a click while the shot still plays does not fire.
+        Enable(game);
+        Mouse(0, 3);
+        foreach (var pressed in new[] { true, false, true, false, false, false, false })
+        {
+            Input.SetMouseButton(0, pressed);
+            Engine.Step(0.1f);
+        }
+        Assert.Equal(2, game.Ammo.Count(a => a.activeSelf));
+        // The fall left over from the first round is undone once.
+        Near(new Vector3(-2, 0), targets[0].transform.position);
+        Click(0, 3);
+        Click(0, 3);
+        Assert.Equal(2, Sent("fail"));
+        game.MistakeOnAmmo = true;
+        Enable(game);
+        FungusFlow.Steps(4);
+        Assert.Equal(1, Sent("mistake"));
+        Assert.Equal(2, Sent("fail"));
     }
 }
