@@ -1,16 +1,11 @@
-using System.Collections.Generic;
-using UnityEngine;
-
 /// <summary>
 /// Episodes on Android: one whose content comes in asset bundles is a chapter product sold through
-/// StoreManager; once it has a receipt, its bundles can be installed. Episodes without bundles are
-/// part of the game.
+/// StoreManager; once it has the store's receipt, its bundles can be installed. Episodes without
+/// bundles are part of the game.
 /// </summary>
 public class AndroidDLCStrategy : IDLCStrategy
 {
     private const string ProductPrefix = "com.evtanor.onedayinlondon.chapter";
-
-    private readonly Dictionary<int, AssetBundleManager.BundlesOperation> _installs = new Dictionary<int, AssetBundleManager.BundlesOperation>();
 
     /// <summary>
     /// Paid episodes can be had once the store is up.
@@ -32,29 +27,12 @@ public class AndroidDLCStrategy : IDLCStrategy
         if (!DlcCanBeDownloaded || !StoreManager.HasReceipt(dlcId))
             return DLCStatus.NotPurchased;
 
-        AssetBundleManager.BundlesOperation install;
-        if (_installs.TryGetValue(dlcId, out install))
-        {
-            if (!install.isDone)
-                return DLCStatus.Installing;
-            _installs.Remove(dlcId);
-            PlayerPrefs.SetInt(InstalledKey(dlcId), 1);
-        }
-
-        return PlayerPrefs.GetInt(InstalledKey(dlcId), 0) == 1 ? DLCStatus.Installed : DLCStatus.Purchased;
+        return AssetBundleManager.InstalledPart(dlcId) == 1f ? DLCStatus.Installed : DLCStatus.Purchased;
     }
 
     public float GetInstallProgress(int dlcId)
     {
-        switch (GetStatus(dlcId))
-        {
-            case DLCStatus.Installing:
-                return _installs[dlcId].progress;
-            case DLCStatus.Installed:
-                return 1f;
-            default:
-                return 0f;
-        }
+        return AssetBundleManager.InstalledPart(dlcId);
     }
 
     /// <summary>
@@ -62,7 +40,7 @@ public class AndroidDLCStrategy : IDLCStrategy
     /// </summary>
     public bool BuyDlc(int dlcId)
     {
-        if (GetStatus(dlcId) != DLCStatus.NotPurchased || !DlcCanBeDownloaded)
+        if (!DlcCanBeDownloaded || GetStatus(dlcId) != DLCStatus.NotPurchased)
             return false;
 
         StoreManager.Instance.Purchase(ProductPrefix + dlcId, () => InstallDlc(dlcId));
@@ -71,11 +49,7 @@ public class AndroidDLCStrategy : IDLCStrategy
 
     public bool InstallDlc(int dlcId)
     {
-        if (GetStatus(dlcId) != DLCStatus.Purchased)
-            return false;
-
-        _installs[dlcId] = AssetBundleManager.LoadBundlesAsync(dlcId);
-        return true;
+        return GetStatus(dlcId) == DLCStatus.Purchased && AssetBundleManager.InstallBundles(dlcId);
     }
 
     public bool UninstallDlc(int dlcId)
@@ -83,13 +57,7 @@ public class AndroidDLCStrategy : IDLCStrategy
         if (GetStatus(dlcId) != DLCStatus.Installed)
             return false;
 
-        AssetBundleManager.UnloadBundles(dlcId);
-        PlayerPrefs.DeleteKey(InstalledKey(dlcId));
+        AssetBundleManager.UninstallBundles(dlcId);
         return true;
-    }
-
-    private static string InstalledKey(int dlcId)
-    {
-        return "dlc.installed." + dlcId;
     }
 }

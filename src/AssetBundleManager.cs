@@ -6,8 +6,9 @@ using UnityEngine;
 
 /// <summary>
 /// Knows which episode each scene belongs to and which asset bundles hold an episode's content
-/// (Resources/asset_bundles.json), and loads those bundles. An episode without bundles ships
-/// inside the game.
+/// (Resources/asset_bundles.json). An episode without bundles ships inside the game. Bundles are
+/// installed from the store's delivery (the streaming assets folder) into the persistent data
+/// folder, and load from there only.
 /// </summary>
 public static class AssetBundleManager
 {
@@ -26,11 +27,6 @@ public static class AssetBundleManager
         public bool isDone
         {
             get { return _requests.All(r => r.isDone); }
-        }
-
-        public float progress
-        {
-            get { return _requests.Count == 0 ? 1f : _requests.Average(r => r.progress); }
         }
     }
 
@@ -58,38 +54,61 @@ public static class AssetBundleManager
     public static void LoadBundlesForScene(string sceneName)
     {
         foreach (var bundle in BundlesToLoad(EpisodeByScene(sceneName)))
-            AssetBundle.LoadFromFile(BundlePath(bundle));
+            AssetBundle.LoadFromFile(InstalledPath(bundle));
     }
 
     public static BundlesOperation LoadBundlesForSceneAsync(string sceneName)
     {
-        return LoadBundlesAsync(EpisodeByScene(sceneName));
+        return new BundlesOperation(BundlesToLoad(EpisodeByScene(sceneName))
+            .Select(b => AssetBundle.LoadFromFileAsync(InstalledPath(b))).ToList());
     }
 
-    public static BundlesOperation LoadBundlesAsync(int episode)
+    /// <summary>
+    /// The part of the episode's bundles that is installed, from 0 to 1.
+    /// </summary>
+    public static float InstalledPart(int episode)
     {
-        var requests = new List<AssetBundleCreateRequest>();
-        foreach (var bundle in BundlesToLoad(episode))
-            requests.Add(AssetBundle.LoadFromFileAsync(BundlePath(bundle)));
-        return new BundlesOperation(requests);
+        var bundles = BundlesOfEpisode(episode) ?? new string[0];
+        return bundles.Length == 0 ? 0f : (float)bundles.Count(b => File.Exists(InstalledPath(b))) / bundles.Length;
     }
 
-    public static void UnloadBundles(int episode)
+    /// <summary>
+    /// Copies the episode's delivered bundles into the install folder; false if one is missing.
+    /// </summary>
+    public static bool InstallBundles(int episode)
+    {
+        Directory.CreateDirectory(InstalledPath(string.Empty));
+        foreach (var bundle in BundlesOfEpisode(episode) ?? new string[0])
+        {
+            var delivered = Path.Combine(Application.streamingAssetsPath, bundle);
+            if (!File.Exists(delivered))
+            {
+                Debug.LogError("Asset bundle '" + bundle + "' has not been delivered");
+                return false;
+            }
+            File.Copy(delivered, InstalledPath(bundle), true);
+        }
+        return true;
+    }
+
+    public static void UninstallBundles(int episode)
     {
         var bundles = BundlesOfEpisode(episode) ?? new string[0];
         foreach (var loaded in AssetBundle.GetAllLoadedAssetBundles().Where(b => bundles.Contains(b.name)).ToArray())
             loaded.Unload(true);
+        foreach (var bundle in bundles)
+            File.Delete(InstalledPath(bundle));
     }
 
-    private static IEnumerable<string> BundlesToLoad(int episode)
+    private static string[] BundlesToLoad(int episode)
     {
         var loaded = AssetBundle.GetAllLoadedAssetBundles().Select(b => b.name).ToArray();
         return (BundlesOfEpisode(episode) ?? new string[0]).Where(b => !loaded.Contains(b)).ToArray();
     }
 
-    private static string BundlePath(string bundle)
+    private static string InstalledPath(string bundle)
     {
-        return Path.Combine(Application.streamingAssetsPath, bundle);
+        return Path.Combine(Application.persistentDataPath, "bundles", bundle);
     }
 
     private static void LoadData()

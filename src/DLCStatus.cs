@@ -11,8 +11,6 @@ public enum DLCStatus
     NotPurchased,
     /// <summary>Paid for, but its content is not installed.</summary>
     Purchased,
-    /// <summary>Paid for, its content is being installed.</summary>
-    Installing,
     /// <summary>Paid for and installed.</summary>
     Installed
 }
