@@ -23,7 +23,7 @@ public class SavesTests : IDisposable
         Application.logMessageReceived += (text, trace, type) => _log.Add(text);
         var layers = new GameObject("Layers").AddComponent<LayersManager>();
         UnityEngine.Object.DontDestroyOnLoad(layers.gameObject);
-        foreach (var type in new[] { typeof(WaitLayer), typeof(DialogsLayer) })
+        foreach (var type in new[] { typeof(WaitLayer), typeof(LoadingLayer), typeof(DialogsLayer) })
             layers.LayerPrefabs.Add((LayerBase)Engine.CreatePrefab(type.Name).AddComponent(type));
         var message = Engine.CreatePrefab("Message").AddComponent<MessageLayer>();
         message.Header = message.gameObject.AddComponent<Text>();
