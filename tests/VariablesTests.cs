@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using Fungus;
 using GalveLia;
 using GalveLia.Play;
 using PNetJson;
@@ -90,6 +91,69 @@ public class VariablesTests : IDisposable
 
         Assert.Equal(0, manager.GetIntValue("garry.counter"));
         Assert.False(manager.GetBoolValue("mary.ep2.sex"));
+    }
+
+    [Fact]
+    public void IfExpressionPicksTheBranchAndElseIfChainTakesTheFirstTrueOne()
+    {
+        NewManager().SetValue("garry.counter", 3);
+        var f = new FungusFlow();
+        f.Add<IfExpression>("expression", "garry.counter >= 3 && !mary.ep2.sex");
+        GameObject taken = f.Mark();
+        f.Add<Else>();
+        GameObject notTaken = f.Mark();
+        f.Add<End>();
+        f.Add<IfExpression>("expression", "friend == 'garry'");
+        GameObject garry = f.Mark();
+        f.Add<ElseIfExpression>("expression", "garry.counter > 5");
+        GameObject many = f.Mark();
+        f.Add<ElseIfExpression>("expression", "garry.counter == 3");
+        GameObject three = f.Mark();
+        f.Add<ElseIfExpression>("expression", "true");
+        GameObject skipped = f.Mark();
+        f.Add<End>();
+        GameObject after = f.Mark();
+
+        f.Run();
+
+        Assert.True(taken.activeSelf);
+        Assert.False(notTaken.activeSelf);
+        Assert.False(garry.activeSelf);
+        Assert.False(many.activeSelf);
+        Assert.True(three.activeSelf);
+        Assert.False(skipped.activeSelf);
+        Assert.True(after.activeSelf);
+    }
+
+    [Fact]
+    public void SetVariableExpressionAssignsByTypeAndSkipsAnEmptyName()
+    {
+        var manager = NewManager();
+        var f = new FungusFlow();
+        f.Add<SetVariableExpression>("variable", "garry.counter", "expression", "garry.counter + 1");
+        f.Add<SetVariableExpression>("variable", "friend", "expression", "'jenny'");
+        f.Add<SetVariableExpression>("variable", "mary.ep2.sex", "expression", "garry.counter == 1 && friend == 'jenny'");
+        f.Add<SetVariableExpression>("variable", "", "expression", "");
+        GameObject after = f.Mark();
+
+        f.Run();
+
+        Assert.Equal(1, manager.GetIntValue("garry.counter"));
+        Assert.Equal("jenny", manager.GetStringValue("friend"));
+        Assert.True(manager.GetBoolValue("mary.ep2.sex"));
+        Assert.True(after.activeSelf);
+    }
+
+    [Fact]
+    public void SetVariableExpressionPastIntMaxThrowsAndKeepsTheValue()
+    {
+        var manager = NewManager();
+        manager.SetValue("garry.counter", 99999);
+        var f = new FungusFlow();
+        f.Add<SetVariableExpression>("variable", "garry.counter", "expression", "garry.counter + 1");
+
+        Assert.Throws<ConditionException>(() => f.Run());
+        Assert.Equal(99999, manager.GetIntValue("garry.counter"));
     }
 
     [Theory]

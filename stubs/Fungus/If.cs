@@ -14,7 +14,7 @@ namespace Fungus
         /// </summary>
         public static readonly List<Type> IfCommands = new List<Type>
         {
-            typeof(If), typeof(ElseIf), typeof(IfRuntime), typeof(ElseIfRuntime), typeof(IfBuild)
+            typeof(If), typeof(ElseIf), typeof(IfRuntime), typeof(ElseIfRuntime), typeof(IfBuild), typeof(IfExpression), typeof(ElseIfExpression)
         };
 
         /// <summary>
@@ -22,7 +22,7 @@ namespace Fungus
         /// </summary>
         public static readonly List<Type> ElseIfCommands = new List<Type>
         {
-            typeof(ElseIf), typeof(ElseIfRuntime)
+            typeof(ElseIf), typeof(ElseIfRuntime), typeof(ElseIfExpression)
         };
 
         [SerializeField] protected BooleanVariable variable;
