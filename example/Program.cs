@@ -1,10 +1,159 @@
 using System;
+using System.Linq;
+using System.Reflection;
+using Fungus;
+using GalveLia;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
-// The start: plays the host's part (the engine that loads a scene and steps frames).
+/// <summary>
+/// The start. It plays the host's part, as the engine would with the game's scene files: it creates
+/// the objects that the scenes hold with the game's own components, sets their serialized fields,
+/// hands them the data files from Resources, loads the first story scene and steps frames until the
+/// scene's block has finished, then prints what happened. The log is printed as it comes.
+/// </summary>
 public static class Program
 {
+    private const float FrameTime = 1f / 30f;
+
     public static void Main()
     {
-        Console.WriteLine("Game started.");
+        Application.platform = RuntimePlatform.Android;
+        BuildManagers();
+        SceneManager.RegisterScene("Day01", BuildDay01);
+
+        // The game opens a story scene through the loading layer; the scene's start block runs once
+        // the layer has gone.
+        Block block = null;
+        LayersManager.GetLayer<LoadingLayer>().Instantiate("Day01", null, () =>
+        {
+            block = GameObject.Find("Flowchart").GetComponent<Block>();
+            block.GetFlowchart().ExecuteBlock(block);
+        });
+        for (int frame = 0; frame < 600 && (block == null || block.IsExecuting()); frame++)
+        {
+            Engine.Step(FrameTime);
+        }
+
+        Console.WriteLine();
+        Console.WriteLine("Scene: " + SceneManager.GetActiveScene().name);
+        Console.WriteLine("Block finished: " + !block.IsExecuting());
+        Console.WriteLine("garry.counter = " + VariablesManager.Instance.GetStringVirtualValue("garry.counter"));
+        Console.WriteLine("friend = " + VariablesManager.Instance.GetStringVirtualValue("friend"));
+        Console.WriteLine("Items owned: " + string.Join(", ", BaseManager<ItemsManager>.Instance.GetModels().Select(m => m.ID)));
+        Console.WriteLine("Achievements: " + string.Join(", ", BaseManager<SteamAchievementsManager>.Instance
+            .QueryModels(m => BaseManager<SteamAchievementsManager>.Instance.HasModel(m.name)).Select(m => m.name)));
+        Console.WriteLine("Movies played: " + string.Join(", ", Handheld.PlayedMovies));
+        Console.WriteLine("Autosave A0: " + SaveLoadManager.GetSlotInfo("A0"));
+        Console.WriteLine("Episode 3: " + DLCManager.GetStatus(3));
+    }
+
+    /// <summary>
+    /// The objects that live across scenes: camera, layers with their prefabs, localisation, and the
+    /// managers that hold scene data.
+    /// </summary>
+    private static void BuildManagers()
+    {
+        var camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>().orthographicSize = 5f;
+        UnityEngine.Object.DontDestroyOnLoad(camera);
+
+        var layers = new GameObject("Layers").AddComponent<LayersManager>();
+        UnityEngine.Object.DontDestroyOnLoad(layers);
+        layers.LayerPrefabs.Add(Engine.CreatePrefab("LoadingLayer").AddComponent<LoadingLayer>());
+        layers.LayerPrefabs.Add(Engine.CreatePrefab("WaitLayer").AddComponent<WaitLayer>());
+        layers.LayerPrefabs.Add(Engine.CreatePrefab("DialogsLayer").AddComponent<DialogsLayer>());
+        var message = Engine.CreatePrefab("MessageLayer").AddComponent<MessageLayer>();
+        message.Header = message.gameObject.AddComponent<Text>();
+        message.Content = ChildOf(message.gameObject, "Content").AddComponent<Text>();
+        message.Icon = ChildOf(message.gameObject, "Icon").AddComponent<Image>();
+        layers.LayerPrefabs.Add(message);
+
+        var localization = new GameObject("Localization").AddComponent<OwlLocalization>();
+        localization._localizationFile = Resources.Load<TextAsset>("localization");
+        UnityEngine.Object.DontDestroyOnLoad(localization);
+
+        var saves = new GameObject("SaveLoadManager").AddComponent<SaveLoadManager>();
+        saves.DefaultIcon = new Sprite { name = "_icon_any_save" };
+        saves.Icons = new[] { saves.DefaultIcon };
+        var variables = new GameObject("VariablesManager").AddComponent<VariablesManager>();
+        SetField(variables, "_variablesStorage", Resources.Load<TextAsset>("variables"));
+        UnityEngine.Object.DontDestroyOnLoad(saves);
+        UnityEngine.Object.DontDestroyOnLoad(variables);
+
+        var video = new GameObject("VideoManager");
+        video.SetActive(false);
+        video.AddComponent<VideoManager>().DataJson = Resources.Load<TextAsset>("movies");
+        video.SetActive(true);
+        UnityEngine.Object.DontDestroyOnLoad(video);
+        Engine.Step(FrameTime);
+    }
+
+    /// <summary>
+    /// The first story scene: the items panel, a saveable door, and the Flowchart named "Flowchart"
+    /// whose block runs when the scene starts.
+    /// </summary>
+    private static void BuildDay01()
+    {
+        var itemPrefab = Engine.CreatePrefab("ItemSlot");
+        itemPrefab.AddComponent<HorizontalScrollItem>();
+        var panel = new GameObject("ItemsPanel");
+        panel.SetActive(false);
+        SetField(panel.AddComponent<ScrollRectPanel>(), "_itemPrefab", itemPrefab.GetComponent<HorizontalScrollItem>());
+        SetField(panel.GetComponent<ScrollRectPanel>(), "_content", panel.transform);
+        panel.SetActive(true);
+
+        var door = new GameObject("Door");
+        door.AddComponent<SaveableObject>().ID = "door";
+
+        var flowchartObject = new GameObject("Flowchart");
+        flowchartObject.AddComponent<Flowchart>();
+        var block = flowchartObject.AddComponent<Block>();
+
+        Add<SetVariableExpression>(block, "variable", "garry.counter", "expression", "garry.counter + 3");
+        Add<IfExpression>(block, "expression", "garry.counter >= 3 && !mary.ep2.sex");
+        Add<SetVariableExpression>(block, "variable", "friend", "expression", "'garry'");
+        Add<ItemCmd>(block, "ItemId", "item1", "Action", ItemCmd.ActionType.Give);
+        Add<End>(block);
+        Add<AchievementCmd>(block, "AchievementID", "ep1_shooter");
+        Add<MovieCmd>(block, "MovieName", "intro");
+        Add<AutoSaveCmd>(block);
+    }
+
+    private static GameObject ChildOf(GameObject parent, string name)
+    {
+        var child = new GameObject(name);
+        child.transform.SetParent(parent.transform, false);
+        return child;
+    }
+
+    private static T Add<T>(Block block, params object[] fields) where T : Command
+    {
+        var command = block.gameObject.AddComponent<T>();
+        for (int i = 0; i < fields.Length; i += 2)
+        {
+            SetField(command, (string)fields[i], fields[i + 1]);
+        }
+        block.CommandList.Add(command);
+        return command;
+    }
+
+    /// <summary>
+    /// Sets a serialized field, as the engine does when it loads a scene.
+    /// </summary>
+    private static void SetField(object target, string name, object value)
+    {
+        for (var type = target.GetType(); type != null; type = type.BaseType)
+        {
+            var field = type.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+            if (field != null)
+            {
+                field.SetValue(target, value);
+                return;
+            }
+        }
+        throw new MissingFieldException(target.GetType().Name, name);
     }
 }
