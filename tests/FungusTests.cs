@@ -10,6 +10,55 @@ public class FungusTests
     }
 
     [Fact]
+    public void IfAndRunsItsBranchOnlyWhenEveryVariableMatches()
+    {
+        var f = new FungusFlow();
+        BooleanVariable a = f.Variable<BooleanVariable>("a"), b = f.Variable<BooleanVariable>("b");
+        BooleanVariable c = f.Variable<BooleanVariable>("c");
+        a.Value = b.Value = true;
+        f.Add<IfAnd>("variables", new[] { a, b }, "booleanData", new BooleanData(true));
+        GameObject both = f.Mark();
+        f.Add<Else>();
+        GameObject notBoth = f.Mark();
+        f.Add<End>();
+        f.Add<IfAnd>("variables", new[] { a, c }, "booleanData", new BooleanData(true));
+        GameObject withC = f.Mark();
+        f.Add<Else>();
+        GameObject withoutC = f.Mark();
+        f.Add<End>();
+
+        f.Run();
+
+        Assert.True(both.activeSelf);
+        Assert.False(notBoth.activeSelf);
+        Assert.False(withC.activeSelf);
+        Assert.True(withoutC.activeSelf);
+    }
+
+    [Fact]
+    public void IfDLCTestsEqualOrDifferentStatus()
+    {
+        var f = new FungusFlow();
+        f.Add<IfDLC>("DLCNumber", 1, "Status", DLCStatus.Locked, "BooleanData", true);
+        GameObject locked = f.Mark();
+        f.Add<End>();
+        f.Add<IfDLC>("DLCNumber", 1, "Status", DLCStatus.Installed, "BooleanData", false);
+        GameObject notInstalled = f.Mark();
+        f.Add<End>();
+        f.Add<IfDLC>("DLCNumber", 1, "Status", DLCStatus.Installed, "BooleanData", true);
+        GameObject installed = f.Mark();
+        f.Add<End>();
+        GameObject after = f.Mark();
+
+        f.Run();
+
+        Assert.True(locked.activeSelf);
+        Assert.True(notInstalled.activeSelf);
+        Assert.False(installed.activeSelf);
+        Assert.True(after.activeSelf);
+    }
+
+    [Fact]
     public void IfRuntimeFalseJumpsToElseIfRuntimeAndTakenBranchSkipsItsElseIf()
     {
         RuntimePlatform here = Application.platform;
@@ -125,5 +174,83 @@ public class FungusTests
         FungusFlow.Steps(2);
         Assert.True(called.activeSelf);
         Assert.False(notCalled.activeSelf);
+    }
+
+    [Fact]
+    public void DropOnTargetRunsDragCompletedAndReturnsToStart()
+    {
+        Draggable2DCustom piece = Piece(out SpriteRenderer sprite, out GameObject glow);
+        GameObject target = new GameObject("Target");
+        target.transform.position = new Vector3(3f, 0f, 0f);
+        var f = new FungusFlow();
+        f.Handler<DragCompleted>("draggableObject", piece, "targetObject", target.AddComponent<BoxCollider2D>());
+        GameObject completed = f.Mark();
+        f.Handler<DragCancelled>("draggableObject", piece);
+        GameObject cancelled = f.Mark();
+
+        piece.OnBeginDrag(null);
+        Assert.Equal(200, sprite.sortingOrder);
+        Assert.False(glow.activeSelf);
+        piece.transform.position = target.transform.position;
+        piece.OnEndDrag(null);
+        FungusFlow.Steps(15);
+
+        Assert.True(completed.activeSelf);
+        Assert.False(cancelled.activeSelf);
+        Assert.Equal(Vector3.zero, piece.transform.position);
+        Assert.True(glow.activeSelf);
+        Assert.Equal(5, sprite.sortingOrder);
+    }
+
+    [Fact]
+    public void DropElsewhereRunsDragCancelledAndNoDragStartsWhileClicksAreLocked()
+    {
+        Draggable2DCustom piece = Piece(out SpriteRenderer sprite, out GameObject glow);
+        var f = new FungusFlow();
+        f.Handler<DragCancelled>("draggableObject", piece);
+        GameObject cancelled = f.Mark();
+        FungusUIClickLocker locker = new GameObject("Locker").AddComponent<FungusUIClickLocker>();
+
+        locker.OnPointerEnter(null);
+        piece.OnBeginDrag(null);
+        Assert.Equal(5, sprite.sortingOrder);
+        Assert.True(glow.activeSelf);
+
+        locker.OnPointerExit(null);
+        piece.OnBeginDrag(null);
+        piece.transform.position = new Vector3(1f, 1f, 0f);
+        piece.OnEndDrag(null);
+        FungusFlow.Steps(15);
+
+        Assert.True(cancelled.activeSelf);
+        Assert.Equal(Vector3.zero, piece.transform.position);
+        Assert.True(glow.activeSelf);
+        Assert.Equal(5, sprite.sortingOrder);
+    }
+
+    [Fact]
+    public void Clickable2DCustomShowsNoHoverCursor()
+    {
+        var hand = new Texture2D(1, 1);
+        Clickable2D plain = new GameObject("Plain").AddComponent<Clickable2D>();
+        Clickable2DCustom custom = new GameObject("Custom").AddComponent<Clickable2DCustom>();
+        FungusFlow.Set(plain, "hoverCursor", hand);
+        FungusFlow.Set(custom, "hoverCursor", hand);
+
+        custom.OnPointerEnter(null);
+        Assert.Null(Cursor.CurrentTexture);
+        plain.OnPointerEnter(null);
+        Assert.Same(hand, Cursor.CurrentTexture);
+    }
+
+    private static Draggable2DCustom Piece(out SpriteRenderer sprite, out GameObject glow)
+    {
+        new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        var piece = new GameObject("Piece");
+        sprite = piece.AddComponent<SpriteRenderer>();
+        sprite.sortingOrder = 5;
+        glow = new GameObject("Glow");
+        glow.transform.SetParent(piece.transform, false);
+        return piece.AddComponent<Draggable2DCustom>();
     }
 }

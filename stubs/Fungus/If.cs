@@ -14,7 +14,8 @@ namespace Fungus
         /// </summary>
         public static readonly List<Type> IfCommands = new List<Type>
         {
-            typeof(If), typeof(ElseIf), typeof(IfRuntime), typeof(ElseIfRuntime), typeof(IfBuild), typeof(IfExpression), typeof(ElseIfExpression)
+            typeof(If), typeof(ElseIf), typeof(IfRuntime), typeof(ElseIfRuntime), typeof(IfBuild), typeof(IfExpression), typeof(ElseIfExpression),
+            typeof(IfDLC), typeof(IfAnd)
         };
 
         /// <summary>
