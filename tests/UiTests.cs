@@ -6,6 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class UiTests
 {
@@ -78,7 +79,7 @@ public class UiTests
 
         f.Flowchart.ExecuteBlock(main);
         FungusFlow.Steps(3);
-        var layer = UnityEngine.Object.FindObjectOfType<MessageLayer>();
+        var layer = Object.FindObjectOfType<MessageLayer>();
         Assert.True(main.IsExecuting());
         Assert.Equal("H", layer.Header.text);
         Assert.Equal("C", layer.Content.text);
@@ -111,20 +112,9 @@ public class UiTests
         f.Run();
 
         Assert.True(after.activeSelf);
-        Assert.Equal("First", UnityEngine.Object.FindObjectOfType<MessageLayer>().Header.text);
+        Assert.Equal("First", Object.FindObjectOfType<MessageLayer>().Header.text);
         Assert.False(say.gameObject.activeSelf);
         Assert.True(TutorialManager.GetTutorCompleted("tut.msg"));
-    }
-
-    [Fact]
-    public void ShowMessageStandardTextRoundTripsHeaderAndContent()
-    {
-        var message = new FungusFlow().Add<ShowMessage>("header", "H", "content", "C");
-        Assert.Equal("H|C", message.GetStandardText());
-        message.SetStandardText("New|Text");
-        Assert.Equal("New|Text", message.GetStandardText());
-        message.SetStandardText("no bar");
-        Assert.Equal("New|Text", message.GetStandardText());
     }
 
     [Fact]
@@ -143,17 +133,17 @@ public class UiTests
 
         f.Flowchart.ExecuteBlock(f.GameObject.GetComponents<Block>()[0]);
         FungusFlow.Steps(2);
-        var skip = UnityEngine.Object.FindObjectOfType<SkipLayer>();
+        var skip = Object.FindObjectOfType<SkipLayer>();
         Assert.True(after.activeSelf);
         Assert.True(skip.RightButton.activeSelf);
         Assert.False(skip.LeftButton.activeSelf);
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType<WaitLayer>());
+        Assert.NotNull(Object.FindObjectOfType<WaitLayer>());
 
         skip.SkipButtonClick();
         FungusFlow.Steps(2);
         Assert.True(heard.activeSelf);
         Assert.False(skip.gameObject.activeSelf);
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType<WaitLayer>());
+        Assert.NotNull(Object.FindObjectOfType<WaitLayer>());
 
         LayersManager.Push<SkipLayer>();
         var hide = new FungusFlow();
@@ -188,13 +178,13 @@ public class UiTests
 
         f.Flowchart.ExecuteBlock(f.GameObject.GetComponents<Block>()[0]);
         FungusFlow.Steps(2);
-        var layer = UnityEngine.Object.FindObjectOfType<AlternativeEndingLayer>();
+        var layer = Object.FindObjectOfType<AlternativeEndingLayer>();
         Assert.True(after.activeSelf);
         Assert.Equal("The end", layer.Description.text);
         Assert.False(IngameMenuLayer.IsClickAllowed);
 
         layer.ExitButtonClick();
-        var exit = UnityEngine.Object.FindObjectOfType<ExitConfirmLayer>();
+        var exit = Object.FindObjectOfType<ExitConfirmLayer>();
         Assert.True(exit.Overlay.activeSelf);
         layer.StopExit();
         Assert.False(exit.gameObject.activeSelf);
@@ -218,7 +208,7 @@ public class UiTests
         var f = new FungusFlow();
         f.Add<ShowGameOver>("EndingType", EndingType.GameOver);
         f.Run();
-        var layer = UnityEngine.Object.FindObjectOfType<GameOverLayer>();
+        var layer = Object.FindObjectOfType<GameOverLayer>();
         Assert.True(layer.gameObject.activeSelf);
 
         layer.RestartButtonClick();
@@ -233,7 +223,7 @@ public class UiTests
         f.Add<ShowConfirmExit>();
         GameObject after = f.Mark();
         f.Run(5);
-        var exit = UnityEngine.Object.FindObjectOfType<ExitConfirmLayer>();
+        var exit = Object.FindObjectOfType<ExitConfirmLayer>();
         Assert.False(after.activeSelf);
         Assert.True(exit.Overlay.activeSelf);
 
@@ -255,18 +245,18 @@ public class UiTests
         f.Add<StartMenuTutorial>("tutorialPrefab", prefab, "tutorialId", "tut.menu");
         GameObject after = f.Mark();
         f.Run(3);
-        var overlay = UnityEngine.Object.FindObjectOfType<TutorialOverlay>();
+        var overlay = Object.FindObjectOfType<TutorialOverlay>();
         Assert.False(after.activeSelf);
 
         overlay.Close();
         FungusFlow.Steps(2);
         Assert.True(after.activeSelf);
-        Assert.Null(UnityEngine.Object.FindObjectOfType<TutorialOverlay>());
+        Assert.Null(Object.FindObjectOfType<TutorialOverlay>());
 
         after.SetActive(false);
         f.Run(3);
         Assert.True(after.activeSelf);
-        Assert.Null(UnityEngine.Object.FindObjectOfType<TutorialOverlay>());
+        Assert.Null(Object.FindObjectOfType<TutorialOverlay>());
     }
 
     [Fact]
@@ -357,6 +347,7 @@ public class UiTests
         var message = f.Add<ShowMessage>("header", "h", "content", "c");
         var gameOver = f.Add<ShowGameOver>("_description", "d");
 
+        Assert.Equal("h|c", message.GetStandardText());
         Localization("{\"greet\": {\"ru\": \"Здравствуйте\", \"en\": \"Hello\"}}");
         Assert.Equal("ru", OwlLocalization.ActiveLanguage);
         Assert.Equal("Здравствуйте", text.text);
@@ -375,6 +366,8 @@ public class UiTests
         late.Label = "greet";
         OwlLocalization.CacheLocalizableObject(late);
         Assert.Equal("Hello", late.text);
+        message.SetStandardText("no bar");
+        Assert.Equal("Hi|There", message.GetStandardText());
     }
 
     [Fact]
