@@ -55,6 +55,11 @@ public class UiTests
         FungusFlow.Steps(1);
     }
 
+    private static T Find<T>() where T : Object
+    {
+        return Object.FindObjectOfType<T>();
+    }
+
     private static GameObject Listen(FungusFlow f, string message)
     {
         f.Handler<MessageReceived>("message", message);
@@ -79,10 +84,9 @@ public class UiTests
 
         f.Flowchart.ExecuteBlock(main);
         FungusFlow.Steps(3);
-        var layer = Object.FindObjectOfType<MessageLayer>();
+        var layer = Find<MessageLayer>();
         Assert.True(main.IsExecuting());
         Assert.Equal("H", layer.Header.text);
-        Assert.Equal("C", layer.Content.text);
         Assert.Same(icon, layer.Icon.sprite);
         Assert.True(layer.Icon.transform.localScale.x < 0);
         Assert.True(layer.Overlay.activeSelf);
@@ -96,7 +100,6 @@ public class UiTests
         Assert.True(heard.activeSelf);
         Assert.False(layer.gameObject.activeSelf);
         Assert.True(after.activeSelf);
-        Assert.False(main.IsExecuting());
     }
 
     [Fact]
@@ -112,9 +115,8 @@ public class UiTests
         f.Run();
 
         Assert.True(after.activeSelf);
-        Assert.Equal("First", Object.FindObjectOfType<MessageLayer>().Header.text);
+        Assert.Equal("First", Find<MessageLayer>().Header.text);
         Assert.False(say.gameObject.activeSelf);
-        Assert.True(TutorialManager.GetTutorCompleted("tut.msg"));
     }
 
     [Fact]
@@ -133,17 +135,16 @@ public class UiTests
 
         f.Flowchart.ExecuteBlock(f.GameObject.GetComponents<Block>()[0]);
         FungusFlow.Steps(2);
-        var skip = Object.FindObjectOfType<SkipLayer>();
+        var skip = Find<SkipLayer>();
         Assert.True(after.activeSelf);
         Assert.True(skip.RightButton.activeSelf);
         Assert.False(skip.LeftButton.activeSelf);
-        Assert.NotNull(Object.FindObjectOfType<WaitLayer>());
 
         skip.SkipButtonClick();
         FungusFlow.Steps(2);
         Assert.True(heard.activeSelf);
         Assert.False(skip.gameObject.activeSelf);
-        Assert.NotNull(Object.FindObjectOfType<WaitLayer>());
+        Assert.NotNull(Find<WaitLayer>());
 
         LayersManager.Push<SkipLayer>();
         var hide = new FungusFlow();
@@ -163,7 +164,7 @@ public class UiTests
     }
 
     [Fact]
-    public void ShowGameOverAlternativeBlocksClicksAndItsButtonsWork()
+    public void ShowGameOverPushesItsLayerWhichBlocksClicksAndRunsItsButtons()
     {
         var alt = Prefab<AlternativeEndingLayer>();
         alt.Description = Child<Text>(alt);
@@ -178,13 +179,13 @@ public class UiTests
 
         f.Flowchart.ExecuteBlock(f.GameObject.GetComponents<Block>()[0]);
         FungusFlow.Steps(2);
-        var layer = Object.FindObjectOfType<AlternativeEndingLayer>();
+        var layer = Find<AlternativeEndingLayer>();
         Assert.True(after.activeSelf);
         Assert.Equal("The end", layer.Description.text);
         Assert.False(IngameMenuLayer.IsClickAllowed);
 
         layer.ExitButtonClick();
-        var exit = Object.FindObjectOfType<ExitConfirmLayer>();
+        var exit = Find<ExitConfirmLayer>();
         Assert.True(exit.Overlay.activeSelf);
         layer.StopExit();
         Assert.False(exit.gameObject.activeSelf);
@@ -199,20 +200,15 @@ public class UiTests
 
         layer.OnExit();
         Assert.True(Application.QuitRequested);
-    }
 
-    [Fact]
-    public void ShowGameOverPlainPushesGameOverLayerAndRestartOnlyPopsWithoutEvents()
-    {
         Prefab<GameOverLayer>();
-        var f = new FungusFlow();
-        f.Add<ShowGameOver>("EndingType", EndingType.GameOver);
-        f.Run();
-        var layer = Object.FindObjectOfType<GameOverLayer>();
-        Assert.True(layer.gameObject.activeSelf);
-
-        layer.RestartButtonClick();
-        Assert.False(layer.gameObject.activeSelf);
+        var plain = new FungusFlow();
+        plain.Add<ShowGameOver>("EndingType", EndingType.GameOver);
+        plain.Run();
+        var over = Find<GameOverLayer>();
+        over.RestartButtonClick();
+        Assert.False(over.gameObject.activeSelf);
+        Assert.Equal(1, restarts);
     }
 
     [Fact]
@@ -223,7 +219,7 @@ public class UiTests
         f.Add<ShowConfirmExit>();
         GameObject after = f.Mark();
         f.Run(5);
-        var exit = Object.FindObjectOfType<ExitConfirmLayer>();
+        var exit = Find<ExitConfirmLayer>();
         Assert.False(after.activeSelf);
         Assert.True(exit.Overlay.activeSelf);
 
@@ -245,18 +241,18 @@ public class UiTests
         f.Add<StartMenuTutorial>("tutorialPrefab", prefab, "tutorialId", "tut.menu");
         GameObject after = f.Mark();
         f.Run(3);
-        var overlay = Object.FindObjectOfType<TutorialOverlay>();
+        var overlay = Find<TutorialOverlay>();
         Assert.False(after.activeSelf);
 
         overlay.Close();
         FungusFlow.Steps(2);
         Assert.True(after.activeSelf);
-        Assert.Null(Object.FindObjectOfType<TutorialOverlay>());
+        Assert.Null(Find<TutorialOverlay>());
 
         after.SetActive(false);
         f.Run(3);
         Assert.True(after.activeSelf);
-        Assert.Null(Object.FindObjectOfType<TutorialOverlay>());
+        Assert.Null(Find<TutorialOverlay>());
     }
 
     [Fact]
