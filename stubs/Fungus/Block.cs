@@ -24,11 +24,6 @@ namespace Fungus
         {
             get
             {
-                Flowchart flowchart = GetFlowchart();
-                if (flowchart != null)
-                {
-                    flowchart.AssignItemIds();
-                }
                 int indent = 0;
                 for (int i = 0; i < commandList.Count; i++)
                 {
@@ -36,6 +31,10 @@ namespace Fungus
                     if (command == null)
                     {
                         continue;
+                    }
+                    if (command.ItemId < 0 && GetFlowchart() != null)
+                    {
+                        GetFlowchart().AssignItemIds();
                     }
                     command.ParentBlock = this;
                     command.CommandIndex = i;

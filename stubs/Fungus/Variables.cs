@@ -51,12 +51,6 @@ namespace Fungus
             _booleanRef = null;
         }
 
-        public BooleanData(BooleanVariable variable)
-        {
-            _booleanVal = false;
-            _booleanRef = variable;
-        }
-
         /// <summary>
         /// The variable's value when one is set, else the constant.
         /// </summary>
