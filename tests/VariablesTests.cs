@@ -1,15 +1,20 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using Fungus;
 using GalveLia;
 using GalveLia.Play;
 using PNetJson;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class VariablesTests : IDisposable
 {
+    private readonly string _data = Path.Combine(Path.GetTempPath(), "vars-tests-" + Guid.NewGuid().ToString("N"));
+
     public VariablesTests()
     {
         Engine.Reset();
@@ -18,18 +23,16 @@ public class VariablesTests : IDisposable
     public void Dispose()
     {
         Engine.Reset();
-    }
-
-    private static void SetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", null);
+        if (Directory.Exists(_data))
+            Directory.Delete(_data, true);
     }
 
     // The scene's VariablesManager with its storage set, as the scene file holds it.
     private static VariablesManager NewManager()
     {
         var manager = new GameObject("Variables").AddComponent<VariablesManager>();
-        SetField(manager, "_variablesStorage", Resources.Load<TextAsset>("variables"));
+        FungusFlow.Set(manager, "_variablesStorage", Resources.Load<TextAsset>("variables"));
         return VariablesManager.Instance;
     }
 
@@ -204,5 +207,122 @@ public class VariablesTests : IDisposable
         NewManager();
         Assert.Throws<KeyNotFoundException>(() => Calculate("1 + garry.count"));
         Assert.Equal("true", Calculate("true || garry.count"));
+    }
+
+    // The scene's debug screen: its panels and editors as children, three enum toggles.
+    private static DebugCanvas NewDebugCanvas()
+    {
+        NewManager();
+        var root = new GameObject("DebugCanvas", typeof(CanvasGroup));
+        var canvas = root.AddComponent<DebugCanvas>();
+        var parts = new[] { "_flowchartExecBlocks", "_variablesPanel", "_variablesRoot", "_valuesRoot", "_goSceneInput", "_variablePanel", "_variablePanelName", "_inputField", "_toggle", "_toggles", "_logPanel", "_logs" };
+        foreach (var part in parts)
+        {
+            var type = typeof(DebugCanvas).GetField(part, BindingFlags.Instance | BindingFlags.NonPublic).FieldType;
+            var go = new GameObject(part);
+            go.transform.SetParent(root.transform);
+            FungusFlow.Set(canvas, part, type == typeof(Transform) ? go.transform : go.AddComponent(type));
+        }
+        for (int i = 0; i < 3; i++)
+        {
+            var toggle = new GameObject("toggle", typeof(Toggle));
+            toggle.transform.SetParent(Part<Transform>(canvas, "_toggles"));
+            new GameObject("label", typeof(Text)).transform.SetParent(toggle.transform);
+        }
+        return canvas;
+    }
+
+    private static T Part<T>(DebugCanvas canvas, string field)
+    {
+        return (T)typeof(DebugCanvas).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(canvas);
+    }
+
+    private static void Click(DebugCanvas canvas, string variable)
+    {
+        Part<Transform>(canvas, "_variablesRoot").Find(variable).GetComponent<Button>().onClick.Invoke();
+    }
+
+    [Fact]
+    public void DebugCanvasListsShowsAndEditsTheVariables()
+    {
+        var canvas = NewDebugCanvas();
+        var manager = VariablesManager.Instance;
+        Engine.Step(0.1f);
+        Assert.Equal(11, Part<Transform>(canvas, "_variablesRoot").childCount);
+        Assert.Equal(11, Part<Transform>(canvas, "_valuesRoot").childCount);
+
+        DebugCanvas.Show();
+        Assert.True(DebugCanvas.IsShow);
+        Assert.Equal(1f, canvas.GetComponent<CanvasGroup>().alpha);
+        manager.SetValue("garry.counter", 2);
+        Engine.Step(0.1f);
+        Assert.Equal("'2'", Part<Transform>(canvas, "_valuesRoot").Find("garry.counter").GetComponent<Text>().text);
+
+        var input = Part<InputField>(canvas, "_inputField");
+        Click(canvas, "garry.counter");
+        Assert.Equal("2", input.text);
+        input.text = "7";
+        canvas.VariablePanelOk();
+        Assert.Equal(7, manager.GetIntValue("garry.counter"));
+        Click(canvas, "garry.counter");
+        input.text = "seven";
+        Assert.Throws<FormatException>(() => canvas.VariablePanelOk());
+        Assert.Equal(7, manager.GetIntValue("garry.counter"));
+
+        Click(canvas, "mary.ep2.sex");
+        Part<Toggle>(canvas, "_toggle").isOn = true;
+        canvas.VariablePanelOk();
+        Assert.True(manager.GetBoolValue("mary.ep2.sex"));
+
+        Click(canvas, "friend");
+        var toggles = Part<Transform>(canvas, "_toggles");
+        Assert.Equal("jenny", toggles.GetChild(2).GetComponentInChildren<Text>().text);
+        Assert.True(toggles.GetChild(0).GetComponent<Toggle>().isOn);
+        toggles.GetChild(0).GetComponent<Toggle>().isOn = false;
+        toggles.GetChild(2).GetComponent<Toggle>().isOn = true;
+        canvas.VariablePanelOk();
+        Assert.Equal("jenny", manager.GetStringValue("friend"));
+        Assert.Equal(0f, Part<CanvasGroup>(canvas, "_variablePanel").alpha);
+    }
+
+    [Fact]
+    public void DebugCanvasLogsWhileEnabledAndTogglesTheLogPanel()
+    {
+        var canvas = NewDebugCanvas();
+        var logs = Part<Transform>(canvas, "_logs");
+        Debug.Log("hello");
+        Assert.Equal(1, logs.childCount);
+        Assert.Equal("\n [Log] : hello", logs.GetChild(0).GetComponent<Text>().text);
+        canvas.enabled = false;
+        Debug.Log("unseen");
+        Assert.Equal(1, logs.childCount);
+
+        canvas.HideLog();
+        Assert.False(Part<Transform>(canvas, "_logPanel").gameObject.activeSelf);
+        canvas.HideLog();
+        Assert.True(Part<Transform>(canvas, "_logPanel").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void DebugCanvasGoesToTheTypedDayWithClearedVariablesAndRegistersSaveables()
+    {
+        var canvas = NewDebugCanvas();
+        var layers = new GameObject("Layers").AddComponent<LayersManager>();
+        UnityEngine.Object.DontDestroyOnLoad(layers.gameObject);
+        layers.LayerPrefabs.Add((LayerBase)Engine.CreatePrefab("Loading").AddComponent<LoadingLayer>());
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", _data);
+        new GameObject("Saves").AddComponent<SaveLoadManager>().DefaultIcon = new Sprite { name = "default" };
+        new GameObject("Door").AddComponent<SaveableObject>().ID = "door";
+        canvas.RegisterSaveables();
+        Assert.Equal("door", SaveLoadManager.GetObjectById("door").ID);
+
+        SceneManager.RegisterScene("Day3", () => new GameObject("Room"));
+        VariablesManager.Instance.SetValue("garry.counter", 4);
+        Part<InputField>(canvas, "_goSceneInput").text = "3";
+        canvas.OnGoScene();
+        Assert.Equal(0, VariablesManager.Instance.GetIntValue("garry.counter"));
+        FungusFlow.Steps(3);
+        Assert.Equal("Day3", SceneManager.GetActiveScene().name);
+        Assert.NotNull(GameObject.Find("Room"));
     }
 }
