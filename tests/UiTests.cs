@@ -373,4 +373,66 @@ public class UiTests
         Assert.Equal("en", OwlLocalization.ActiveLanguage);
         Assert.Equal("A", OwlLocalization.GetLocalizedText("a"));
     }
+
+    [Fact]
+    public void SettingsPanelShowsAndWritesSettingsAndRunsItsButtons()
+    {
+        Prefab<WaitLayer>();
+        MessagePrefab();
+        Localization("{\"popup.send_email.yes\": {\"en\": \"Yes\"}, \"menu.settings.send_email.content\": {\"en\": \"Hi\"}, \"ru.only\": {\"ru\": \"Да\"}}");
+        GameSettings.MusicVolume = 0.3f;
+        Screen.width = 800;
+        Screen.height = 600;
+        SystemInfo.deviceModel = "Phone X";
+        var debug = new GameObject("Debug").AddComponent<CanvasGroup>();
+        debug.gameObject.AddComponent<DebugCanvas>();
+        var p = new GameObject("Settings", typeof(RectTransform)).AddComponent<SettingsPanel>();
+        p.gameObject.SetActive(false);
+        p.MusicVolume = Child<Slider>(p);
+        p.SoundVolume = Child<Slider>(p);
+        p.LanguageSelect = Child<RectTransform>(p).gameObject.AddComponent<CustomDropdown>();
+        p.Fullscreen = Child<Toggle>(p);
+        p.TextTyping = Child<Toggle>(p);
+        p.Parallax = Child<Toggle>(p);
+        p.Vibration = Child<Toggle>(p);
+        p.RestoreTransactionsButton = Child<Transform>(p).gameObject;
+        p.LangCollection = Child<RectTransform>(p);
+        p.gameObject.SetActive(true);
+        FungusFlow.Steps(2);
+        Assert.Equal(0.3f, p.MusicVolume.value);
+        Assert.Equal(-300, p.LangCollection.anchoredPosition.y);
+
+        p.OnSoundVolumeChanged(0.5f);
+        Assert.Equal(0.5f, GameSettings.SoundVolume);
+        p.OnLanguageChanged(0);
+        Assert.Equal("ru", GameSettings.Language);
+        Assert.True(GameSettings.LanguageManualSelected);
+        OwlLocalization.SetActiveLanguage("en");
+
+        p.OnFullscreenChanged(true);
+        Assert.True(Screen.fullScreen);
+        Screen.width = 1920;
+        p.OnFullscreenChanged(false);
+        Assert.Equal(800, Screen.width);
+        Assert.False(Screen.fullScreen);
+
+        for (int i = 0; i < 7; i++) p.OnDebugClick1();
+        p.OnDebugClick2();
+        p.OnDebugClick1();
+        for (int i = 0; i < 7; i++) p.OnDebugClick2();
+        Assert.False(DebugCanvas.IsShow);
+        for (int i = 0; i < 14; i++) if (i < 7) p.OnDebugClick1(); else p.OnDebugClick2();
+        Assert.True(DebugCanvas.IsShow);
+
+        p.OnSendEmail();
+        Assert.Empty(Application.OpenedURLs);
+        var yes = Find<MessageLayer>().GetComponentsInChildren<Button>()[0];
+        Assert.Equal("Yes", yes.GetComponentInChildren<Text>().text);
+        yes.onClick.Invoke();
+        Assert.StartsWith("mailto:info@support.example?subject=Hi (Android)&body=", Application.OpenedURLs[0]);
+        Assert.Contains("Phone%20X", Application.OpenedURLs[0]);
+
+        p.OnRestoreTransactions();
+        Assert.NotNull(Find<WaitLayer>());
+    }
 }
