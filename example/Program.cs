@@ -19,6 +19,11 @@ public static class Program
 
     public static void Main()
     {
+        // The game's data folder: a new one for each run unless the caller names one.
+        if (Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH") == null)
+        {
+            Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N")));
+        }
         Application.platform = RuntimePlatform.Android;
         BuildManagers();
         SceneManager.RegisterScene("Day01", BuildDay01);
@@ -31,10 +36,13 @@ public static class Program
             block = GameObject.Find("Flowchart").GetComponent<Block>();
             block.GetFlowchart().ExecuteBlock(block);
         });
-        for (int frame = 0; frame < 600 && (block == null || block.IsExecuting()); frame++)
-        {
-            Engine.Step(FrameTime);
-        }
+        PlayUntilBlockEnds(() => block);
+
+        // The player loads the autosave: the story resumes after the save point.
+        var slot = SaveLoadManager.GetLastSavedSlot();
+        Console.WriteLine("Loading slot " + slot);
+        SaveLoadManager.LoadFromSlot(slot);
+        PlayUntilBlockEnds(() => GameObject.Find("Flowchart")?.GetComponent<Block>());
 
         Console.WriteLine();
         Console.WriteLine("Scene: " + SceneManager.GetActiveScene().name);
@@ -45,8 +53,29 @@ public static class Program
         Console.WriteLine("Achievements: " + string.Join(", ", BaseManager<SteamAchievementsManager>.Instance
             .QueryModels(m => BaseManager<SteamAchievementsManager>.Instance.HasModel(m.name)).Select(m => m.name)));
         Console.WriteLine("Movies played: " + string.Join(", ", Handheld.PlayedMovies));
-        Console.WriteLine("Autosave A0: " + SaveLoadManager.GetSlotInfo("A0"));
+        Console.WriteLine("Autosave " + slot + ": " + SaveLoadManager.GetSlotInfo(slot));
         Console.WriteLine("Episode 3: " + DLCManager.GetStatus(3));
+    }
+
+    /// <summary>
+    /// Steps frames until the block has run and ended; the player clicks the first button of each
+    /// message shown meanwhile.
+    /// </summary>
+    private static void PlayUntilBlockEnds(Func<Block> block)
+    {
+        bool started = false;
+        for (int frame = 0; frame < 600 && !(started && !block().IsExecuting()); frame++)
+        {
+            Engine.Step(FrameTime);
+            started = started || (block() != null && block().IsExecuting());
+            var message = UnityEngine.Object.FindObjectOfType<MessageLayer>();
+            if (message != null)
+            {
+                var button = message.ButtonsRoot.GetComponentInChildren<Button>();
+                Console.WriteLine("Message: " + message.Header.text + " / " + message.Content.text + " [" + button.GetComponentInChildren<Text>().text + "]");
+                button.onClick.Invoke();
+            }
+        }
     }
 
     /// <summary>
@@ -69,6 +98,10 @@ public static class Program
         message.Header = message.gameObject.AddComponent<Text>();
         message.Content = ChildOf(message.gameObject, "Content").AddComponent<Text>();
         message.Icon = ChildOf(message.gameObject, "Icon").AddComponent<Image>();
+        message.ButtonsRoot = message.transform;
+        var buttonText = Engine.CreatePrefab("Label").AddComponent<Text>();
+        message.ButtonPrefab = Engine.CreatePrefab("Button").AddComponent<Button>();
+        buttonText.transform.SetParent(message.ButtonPrefab.transform, false);
         layers.LayerPrefabs.Add(message);
 
         var localization = new GameObject("Localization").AddComponent<OwlLocalization>();
@@ -118,8 +151,10 @@ public static class Program
         Add<ItemCmd>(block, "ItemId", "item1", "Action", ItemCmd.ActionType.Give);
         Add<End>(block);
         Add<AchievementCmd>(block, "AchievementID", "ep1_shooter");
-        Add<MovieCmd>(block, "MovieName", "intro");
         Add<AutoSaveCmd>(block);
+        Add<MovieCmd>(block, "MovieName", "intro");
+        Add<ShowMessage>(block, "header", "Day 1", "content", "The story goes on.", "waitForClick", true,
+            "buttonSettings", new[] { new ShowMessage.ButtonSetting { TextId = "popup.help.ok" } });
     }
 
     private static GameObject ChildOf(GameObject parent, string name)
