@@ -385,6 +385,7 @@ public class UiTests
         Screen.height = 600;
         SystemInfo.deviceModel = "Phone X";
         var debug = new GameObject("Debug").AddComponent<CanvasGroup>();
+        debug.alpha = 0;
         debug.gameObject.AddComponent<DebugCanvas>();
         var p = new GameObject("Settings", typeof(RectTransform)).AddComponent<SettingsPanel>();
         p.gameObject.SetActive(false);
@@ -420,9 +421,9 @@ public class UiTests
         p.OnDebugClick2();
         p.OnDebugClick1();
         for (int i = 0; i < 7; i++) p.OnDebugClick2();
-        Assert.False(DebugCanvas.IsShow);
+        Assert.Equal(0, debug.alpha);
         for (int i = 0; i < 14; i++) if (i < 7) p.OnDebugClick1(); else p.OnDebugClick2();
-        Assert.True(DebugCanvas.IsShow);
+        Assert.Equal(1, debug.alpha);
 
         p.OnSendEmail();
         Assert.Empty(Application.OpenedURLs);
