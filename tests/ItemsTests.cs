@@ -59,6 +59,27 @@ public class ItemsTests : IDisposable
 
         Assert.True(AlphanumComparatorFast.GetComparator().Compare("item2", "item10") < 0);
     }
+
+    [Fact]
+    public void LoadingAchievementsLogsADuplicateNameAndKeepsTheFirst()
+    {
+        var copyFolder = Path.Combine(Path.GetDirectoryName(typeof(Resources).Assembly.Location), "Resources", "Models", "Achievements", "zz_copy");
+        Directory.CreateDirectory(copyFolder);
+        File.WriteAllText(Path.Combine(copyFolder, "ep1_shooter.json"), "{\"_episode\": 2}");
+        var errors = new System.Collections.Generic.List<string>();
+        Application.logMessageReceived += (condition, stackTrace, type) => { if (type == LogType.Error) errors.Add(condition); };
+        try
+        {
+            var manager = BaseManager<SteamAchievementsManager>.Instance;
+            manager.LoadModels();
+            Assert.Equal(new[] { "Storage(Achievement) already contains model with name - \"ep1_shooter\"!" }, errors);
+            Assert.Equal(1, manager.GetModel("ep1_shooter").Episode);
+        }
+        finally
+        {
+            Directory.Delete(copyFolder, true);
+        }
+    }
     private static ScrollRectPanel ItemsPanel()
     {
         var prefab = new GameObject("ItemPrefab", typeof(HorizontalScrollItem));
