@@ -16,11 +16,7 @@ namespace UnityEngine
 		IPhonePlayer,
 		Android,
 		LinuxPlayer,
-		LinuxEditor,
-		WebGLPlayer,
-		WSAPlayerX86,
-		WSAPlayerX64,
-		WSAPlayerARM
+		LinuxEditor
 	}
 
 	public static partial class Application

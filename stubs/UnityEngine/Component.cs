@@ -24,12 +24,6 @@ namespace UnityEngine
 			set { if (_gameObject != null) _gameObject.name = value; else base.name = value; }
 		}
 
-		public string tag
-		{
-			get { return _gameObject.tag; }
-			set { _gameObject.tag = value; }
-		}
-
 		/// <summary>Called each frame by the frame loop for components on active objects (enabled
 		/// ones, for behaviours); engine parts that act each frame override it.</summary>
 		internal virtual void EngineUpdate(float deltaTime)

@@ -7,7 +7,6 @@ namespace UnityEngine
 	public enum LogType
 	{
 		Error,
-		Assert,
 		Warning,
 		Log,
 		Exception

@@ -23,9 +23,6 @@ namespace UnityEngine
 
     public enum FontStyle
     {
-        Normal,
-        Bold,
-        Italic,
-        BoldAndItalic
+        Normal
     }
 }

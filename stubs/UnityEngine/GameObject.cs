@@ -12,10 +12,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool _isAsset;
 		[NonSerialized] private string _tag = "Untagged";
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -83,11 +79,8 @@ namespace UnityEngine
 				return type.IsInstanceOfType(transform) ? transform : Transform.Replace(this, type);
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (var needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-				{
-					if (needed != null && !needed.IsAbstract && GetComponent(needed) == null)
-						AddComponent(needed);
-				}
+				if (!req.m_Type0.IsAbstract && GetComponent(req.m_Type0) == null)
+					AddComponent(req.m_Type0);
 			}
 			var comp = CreateComponent(type);
 			if (comp is MonoBehaviour mb && activeInHierarchy)

@@ -6,8 +6,6 @@ namespace UnityEngine
 {
 	public enum FullScreenMovieControlMode
 	{
-		Full,
-		Minimal,
 		CancelOnInput,
 		Hidden
 	}

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None,
 		F1
 	}
 
@@ -51,11 +50,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button)
 		{
 			return _buttonsUp.Contains(button);
-		}
-
-		public static bool GetKey(KeyCode key)
-		{
-			return _keys.Contains(key);
 		}
 
 		public static bool GetKeyDown(KeyCode key)

@@ -58,13 +58,6 @@ namespace UnityEngine
             return m;
         }
 
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            var v = MultiplyPoint3x4(p);
-            var d = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-            return d != 0f && d != 1f ? v / d : v;
-        }
-
         public Vector3 MultiplyPoint3x4(Vector3 p)
         {
             return new Vector3(

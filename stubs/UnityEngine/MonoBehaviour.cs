@@ -29,12 +29,6 @@ namespace UnityEngine
 			if (routine != null && routine._owner == this) Engine.StopCoroutine(routine);
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (var co in Engine.CoroutinesOf(this))
-				if (co._routine == routine) Engine.StopCoroutine(co);
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (var co in Engine.CoroutinesOf(this))

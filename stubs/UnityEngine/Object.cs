@@ -71,11 +71,6 @@ namespace UnityEngine
 			return Cloner.Instantiate(original, null, false, default(Vector3), default(Quaternion));
 		}
 
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			return Cloner.Instantiate(original, parent, false, default(Vector3), default(Quaternion));
-		}
-
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
 		{
 			return Cloner.Instantiate(original, parent, true, position, rotation);

@@ -22,14 +22,7 @@ namespace UnityEngine
         /// <summary>The colour new particles start with.</summary>
         public Color startColor { get; set; } = Color.white;
 
-        public bool isPlaying { get { return _playing; } }
-
         public int particleCount { get { return _particles.Count; } }
-
-        public void Play()
-        {
-            _playing = true;
-        }
 
         public void Stop()
         {

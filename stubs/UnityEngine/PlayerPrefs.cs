@@ -64,16 +64,6 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
 		}
 
-		public static bool HasKey(string key)
-		{
-			return Values.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key)
-		{
-			Values.Remove(key);
-		}
-
 		/// <summary>Writes the store to its file.</summary>
 		public static void Save()
 		{

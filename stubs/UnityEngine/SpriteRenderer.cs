@@ -1,5 +1,4 @@
-// Stand-in for the engine (UnityEngine): a sprite renderer keeps its sprite and tint; nothing is
-// drawn.
+// Stand-in for the engine (UnityEngine): a sprite renderer keeps its tint; nothing is drawn.
 namespace UnityEngine
 {
     public partial class SpriteRenderer : Renderer
@@ -11,7 +10,5 @@ namespace UnityEngine
             get { return _color; }
             set { _color = value; }
         }
-
-        public Sprite sprite { get; set; }
     }
 }

@@ -3,9 +3,6 @@ namespace UnityEngine
 {
 	public enum DeviceType
 	{
-		Unknown,
-		Handheld,
-		Console,
 		Desktop
 	}
 
@@ -47,10 +44,6 @@ namespace UnityEngine.Rendering
 {
 	public enum GraphicsDeviceType
 	{
-		Null,
-		OpenGLCore,
-		Direct3D11,
-		Vulkan,
-		Metal
+		Null
 	}
 }

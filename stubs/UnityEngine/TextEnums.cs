@@ -3,26 +3,16 @@ namespace UnityEngine
 {
     public enum TextAnchor
     {
-        UpperLeft,
-        UpperCenter,
-        UpperRight,
-        MiddleLeft,
-        MiddleCenter,
-        MiddleRight,
-        LowerLeft,
-        LowerCenter,
-        LowerRight
+        UpperLeft
     }
 
     public enum HorizontalWrapMode
     {
-        Wrap,
-        Overflow
+        Wrap
     }
 
     public enum VerticalWrapMode
     {
-        Truncate,
-        Overflow
+        Truncate
     }
 }

@@ -9,12 +9,6 @@ namespace UnityEngine
 		/// <summary>Seconds of the current frame (the value given to Engine.Step).</summary>
 		public static float deltaTime { get; private set; }
 
-		/// <summary>Game time at the start of this frame.</summary>
-		public static float time
-		{
-			get { return (float)_time; }
-		}
-
 		/// <summary>Seconds since the start; here the sum of the frame times, so runs repeat exactly.</summary>
 		public static float realtimeSinceStartup
 		{

@@ -1,7 +1,7 @@
 // Stand-in for the engine (UnityEngine.UI): a text input field keeps its text and content type.
 namespace UnityEngine.UI
 {
-    public partial class InputField : Selectable
+    public partial class InputField : MonoBehaviour
     {
         private string _text = string.Empty;
 
@@ -16,15 +16,7 @@ namespace UnityEngine.UI
         public enum ContentType
         {
             Standard,
-            Autocorrected,
-            IntegerNumber,
-            DecimalNumber,
-            Alphanumeric,
-            Name,
-            EmailAddress,
-            Password,
-            Pin,
-            Custom
+            IntegerNumber
         }
     }
 }

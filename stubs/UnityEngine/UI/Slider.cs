@@ -1,14 +1,10 @@
 // Stand-in for the engine (UnityEngine.UI): a slider over minValue..maxValue (0..1 by default);
-// setting value clamps it and raises onValueChanged when it changes.
-using UnityEngine.Events;
-
+// setting value clamps it.
 namespace UnityEngine.UI
 {
-    public partial class Slider : Selectable
+    public partial class Slider : MonoBehaviour
     {
         private float _value;
-
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
         public float minValue { get; set; } = 0f;
 
@@ -17,18 +13,7 @@ namespace UnityEngine.UI
         public float value
         {
             get { return _value; }
-            set
-            {
-                var v = Mathf.Clamp(value, minValue, maxValue);
-                if (_value == v) return;
-                _value = v;
-                onValueChanged.Invoke(v);
-            }
-        }
-
-        [System.Serializable]
-        public partial class SliderEvent : UnityEvent<float>
-        {
+            set { _value = Mathf.Clamp(value, minValue, maxValue); }
         }
     }
 }
