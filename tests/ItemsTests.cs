@@ -56,16 +56,15 @@ public class ItemsTests : IDisposable
         manager.SetModel("ep1_shooter", false);
         Assert.False(manager.HasModel("ep1_shooter"));
         Assert.Equal(new[] { "ep1_complete" }, manager.QueryModels(m => m.WholeEpisode).Select(m => m.name));
-
-        Assert.True(AlphanumComparatorFast.GetComparator().Compare("item2", "item10") < 0);
     }
 
     [Fact]
-    public void LoadingAchievementsLogsADuplicateNameAndKeepsTheFirst()
+    public void LoadingAchievementsSortsNamesNaturallyAndLogsADuplicateName()
     {
         var copyFolder = Path.Combine(Path.GetDirectoryName(typeof(Resources).Assembly.Location), "Resources", "Models", "Achievements", "zz_copy");
         Directory.CreateDirectory(copyFolder);
         File.WriteAllText(Path.Combine(copyFolder, "ep1_shooter.json"), "{\"_episode\": 2}");
+        File.WriteAllText(Path.Combine(copyFolder, "ep10_finale.json"), "{\"_episode\": 10}");
         var errors = new System.Collections.Generic.List<string>();
         Application.logMessageReceived += (condition, stackTrace, type) => { if (type == LogType.Error) errors.Add(condition); };
         try
@@ -74,6 +73,7 @@ public class ItemsTests : IDisposable
             manager.LoadModels();
             Assert.Equal(new[] { "Storage(Achievement) already contains model with name - \"ep1_shooter\"!" }, errors);
             Assert.Equal(1, manager.GetModel("ep1_shooter").Episode);
+            Assert.Equal("ep10_finale", manager.QueryModels().Last().name);
         }
         finally
         {
