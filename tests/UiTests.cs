@@ -369,9 +369,9 @@ public class UiTests
     [Fact]
     public void OwlLocalizationTakesTheFirstLanguageWhenNoneIsStored()
     {
-        Localization("{\"a\": {\"en\": \"A\", \"ru\": \"А\"}}");
-        Assert.Equal("en", OwlLocalization.ActiveLanguage);
-        Assert.Equal("A", OwlLocalization.GetLocalizedText("a"));
+        Localization("{\"a\": {\"ru\": \"А\", \"en\": \"A\"}}");
+        Assert.Equal("ru", OwlLocalization.ActiveLanguage);
+        Assert.Equal("А", OwlLocalization.GetLocalizedText("a"));
     }
 
     [Fact]
