@@ -7,7 +7,6 @@ namespace UnityEngine
 {
 	public partial class AssetBundleCreateRequest : AsyncOperation
 	{
-		public AssetBundle assetBundle { get; internal set; }
 	}
 
 	public partial class AssetBundle : Object
@@ -30,10 +29,11 @@ namespace UnityEngine
 			return bundle;
 		}
 
-		/// <summary>Done at once: the request's assetBundle is what LoadFromFile gives.</summary>
+		/// <summary>Done at once, as LoadFromFile.</summary>
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
 		{
-			return new AssetBundleCreateRequest { assetBundle = LoadFromFile(path), isDone = true, progress = 1f };
+			LoadFromFile(path);
+			return new AssetBundleCreateRequest { isDone = true, progress = 1f };
 		}
 
 		public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles()

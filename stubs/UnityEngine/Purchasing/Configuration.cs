@@ -6,13 +6,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable }
+    public enum ProductType { NonConsumable }
 
-    public enum FakeStoreUIMode { Default, StandardUser, DeveloperUser }
+    public enum FakeStoreUIMode { StandardUser }
 
-    public enum AndroidStore { NotSpecified, GooglePlay, AmazonAppStore, SamsungApps }
+    public enum AndroidStore { GooglePlay, SamsungApps }
 
-    public enum SamsungAppsMode { Production, AlwaysSucceed, AlwaysFail }
+    public enum SamsungAppsMode { AlwaysSucceed }
 
     public static class MacAppStore { public const string Name = "MacAppStore"; }
 
@@ -31,29 +31,20 @@ namespace UnityEngine.Purchasing
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, ProductType type)
+        public ProductDefinition(string id)
         {
             this.id = id;
-            this.type = type;
         }
 
         public string id { get; private set; }
-        public ProductType type { get; private set; }
     }
 
-    /// <summary>The product's id in each store.</summary>
-    public class IDs : IEnumerable<KeyValuePair<string, string>>
+    /// <summary>The product's id in each store; there are no stores here, so none is kept.</summary>
+    public class IDs : IEnumerable
     {
-        private readonly List<KeyValuePair<string, string>> _ids = new List<KeyValuePair<string, string>>();
+        public void Add(string id, params string[] stores) { }
 
-        public void Add(string id, params string[] stores)
-        {
-            foreach (var store in stores)
-                _ids.Add(new KeyValuePair<string, string>(store, id));
-        }
-
-        public IEnumerator<KeyValuePair<string, string>> GetEnumerator() { return _ids.GetEnumerator(); }
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+        IEnumerator IEnumerable.GetEnumerator() { yield break; }
     }
 
     public interface IMicrosoftConfiguration { bool useMockBillingSystem { get; set; } }
@@ -79,7 +70,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
-            products.Add(new ProductDefinition(id, type));
+            products.Add(new ProductDefinition(id));
             return this;
         }
 

@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
 
     public enum PurchaseFailureReason
     {
@@ -132,7 +132,7 @@ namespace UnityEngine.Purchasing
                 var product = products.WithID(productId);
                 if (product == null)
                 {
-                    _listener.OnPurchaseFailed(new Product(new ProductDefinition(productId, ProductType.NonConsumable)), PurchaseFailureReason.ProductUnavailable);
+                    _listener.OnPurchaseFailed(new Product(new ProductDefinition(productId)), PurchaseFailureReason.ProductUnavailable);
                 }
                 else if (!product.Paid)
                 {
