@@ -151,6 +151,8 @@ public class MinigamesTests
             "TrueRotations", new[] { 0, 1, 2, 3 }, "TruePositions", new[] { 1, 2, 3, 0 });
         Func<int, int> at = slot => Array.FindIndex(signs, s => (s.localPosition - new Vector3(slot, 0)).magnitude < 0.01f);
         Func<int, int> turns = sign => ((int)Math.Round(-signs[sign].localRotation.eulerAngles.z / 90) % 4 + 4) % 4;
+        // A fixed shuffle: an unseeded one could leave the signs solved, with nothing to press.
+        UnityEngine.Random.InitState(1);
 
         Enable(game);
         FungusFlow.Steps(11);
