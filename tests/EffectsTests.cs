@@ -266,8 +266,8 @@ public class EffectsTests
         mark.SetActive(false);
         flow.Flowchart.ExecuteBlock(flow.Block);
         flow.Flowchart.StopAllBlocks();
-        FungusFlow.Steps(2);
         Assert.False(VideoManager.Instance.IsPlaying);
+        FungusFlow.Steps(2);
         Assert.False(mark.activeSelf);
     }
 
