@@ -86,7 +86,7 @@ public class FungusTests
     }
 
     [Fact]
-    public void IfBuildRunsOnlyTheAndroidBranch()
+    public void IfBuildRunsOnlyTheAndroidBranchAndAFalseOneSkipsTheNestedEnd()
     {
         var f = new FungusFlow();
         f.Add<IfBuild>("_build", BuildType.Android);
@@ -95,6 +95,8 @@ public class FungusTests
         GameObject notAndroid = f.Mark();
         f.Add<End>();
         f.Add<IfBuild>("_build", BuildType.Steam);
+        f.Add<IfBuild>("_build", BuildType.Android);
+        f.Add<End>();
         GameObject steam = f.Mark();
         f.Add<End>();
         GameObject after = f.Mark();
