@@ -165,6 +165,7 @@ public class VariablesTests : IDisposable
     [InlineData("10 - 4 - 3", "3")]
     [InlineData("true || false && false", "true")]
     [InlineData("!false == false", "false")]
+    [InlineData("1 < 2 == 2 > 1", "true")]
     [InlineData("garry.counter + 2 >= 2 && friend == 'none' && !mary.ep2.sex", "true")]
     public void OperatorsFollowTheUsualPrecedence(string expression, string expected)
     {
