@@ -33,7 +33,7 @@ namespace UnityEngine
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
 		{
 			LoadFromFile(path);
-			return new AssetBundleCreateRequest { isDone = true, progress = 1f };
+			return new AssetBundleCreateRequest { isDone = true };
 		}
 
 		public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles()

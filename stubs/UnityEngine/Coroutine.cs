@@ -70,7 +70,6 @@ namespace UnityEngine
 	public partial class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get; internal set; }
 		public bool allowSceneActivation { get; set; } = true;
 	}
 }

@@ -41,8 +41,7 @@ namespace UnityEngine.SceneManagement
 			_pending.Add(new KeyValuePair<string, AsyncOperation>(sceneName, null));
 		}
 
-		/// <summary>The scene switches at the end of a frame in which allowSceneActivation is true;
-		/// until then progress stays at 0.9.</summary>
+		/// <summary>The scene switches at the end of a frame in which allowSceneActivation is true.</summary>
 		public static AsyncOperation LoadSceneAsync(string sceneName)
 		{
 			if (!Check(sceneName)) return null;
@@ -64,10 +63,7 @@ namespace UnityEngine.SceneManagement
 			{
 				var load = _pending[0];
 				if (load.Value != null && !load.Value.allowSceneActivation)
-				{
-					load.Value.progress = 0.9f;
 					return;
-				}
 				_pending.RemoveAt(0);
 				foreach (var obj in Engine.AllObjects())
 				{
@@ -85,7 +81,6 @@ namespace UnityEngine.SceneManagement
 				}
 				if (load.Value != null)
 				{
-					load.Value.progress = 1f;
 					load.Value.isDone = true;
 				}
 			}
