@@ -69,11 +69,12 @@ public class VariablesTests : IDisposable
         manager.SetJsonData(new JSONObject(new JOPair("friend", "garry")), false);
         Assert.Equal(4, manager.GetIntValue("jenny.counter"));
         Assert.Equal("garry", manager.GetStringValue("friend"));
+        manager.SetJsonData(new JSONObject(new JOPair("friend", "jenny")));
+        Assert.Equal(0, manager.GetIntValue("jenny.counter"));
 
         manager.SetJsonData(saved);
         Assert.Equal(2, manager.GetIntValue("garry.counter"));
         Assert.True(manager.GetBoolValue("mary.ep2.sex"));
-        Assert.Equal(0, manager.GetIntValue("jenny.counter"));
         Assert.Equal("none", manager.GetStringValue("friend"));
     }
 
