@@ -253,6 +253,7 @@ public class VariablesTests : IDisposable
         Assert.Equal(11, Part<Transform>(canvas, "_variablesRoot").childCount);
         Assert.Equal(11, Part<Transform>(canvas, "_valuesRoot").childCount);
 
+        canvas.GetComponent<CanvasGroup>().alpha = 0;
         DebugCanvas.Show();
         Assert.True(DebugCanvas.IsShow);
         Assert.Equal(1f, canvas.GetComponent<CanvasGroup>().alpha);
