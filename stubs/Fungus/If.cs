@@ -1,8 +1,8 @@
-// Stand-in for the Fungus flowchart library's If, as the game modified it: it tests a boolean
-// variable and keeps the lists of the game's if-type and else-if-type commands.
+// Stand-in for the Fungus flowchart library's If, as the game modified it: the lists of the game's
+// if-type and else-if-type commands, which those commands read. Nothing here puts a library If or
+// ElseIf in a block (the game's own if-commands do the branching), so they run nothing themselves.
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace Fungus
 {
@@ -25,73 +25,10 @@ namespace Fungus
         {
             typeof(ElseIf), typeof(ElseIfRuntime), typeof(ElseIfExpression)
         };
-
-        [SerializeField] protected BooleanVariable variable;
-        [SerializeField] protected BooleanData booleanData;
-
-        public override void OnEnter()
-        {
-            if (ParentBlock != null)
-            {
-                EvaluateAndContinue();
-            }
-        }
-
-        /// <summary>
-        /// Runs the nested commands when the variable compares true, else jumps to the next Else,
-        /// End or else-if at this indent, and stops the block when there is none.
-        /// </summary>
-        protected void EvaluateAndContinue()
-        {
-            if (variable != null && variable.Evaluate(compareOperator, booleanData.Value))
-            {
-                Continue();
-                return;
-            }
-            List<Command> commands = ParentBlock.CommandList;
-            for (int i = CommandIndex + 1; i < commands.Count; i++)
-            {
-                Command command = commands[i];
-                if (command == null || !command.enabled || command.IndentLevel != indentLevel)
-                {
-                    continue;
-                }
-                Type type = command.GetType();
-                if (type == typeof(Else) || type == typeof(End))
-                {
-                    Continue(i + 1);
-                    return;
-                }
-                if (ElseIfCommands.Contains(type))
-                {
-                    Continue(i);
-                    return;
-                }
-            }
-            StopParentBlock();
-        }
     }
 
     [CommandInfo("Flow", "Else If", "Marks the start of a command block to be executed when the preceding If statement is False and the test expression is true.")]
     public class ElseIf : If
     {
-        /// <summary>
-        /// Entered from a failed if-type command it tests its own condition; reached after a branch
-        /// that ran, it jumps past the End at its indent.
-        /// </summary>
-        public override void OnEnter()
-        {
-            if (IfCommands.Contains(ParentBlock.GetPreviousActiveCommandType()))
-            {
-                EvaluateAndContinue();
-                return;
-            }
-            Else.JumpPastEnd(this);
-        }
-
-        public override bool CloseBlock()
-        {
-            return true;
-        }
     }
 }
