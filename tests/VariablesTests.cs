@@ -69,11 +69,12 @@ public class VariablesTests : IDisposable
         manager.SetJsonData(new JSONObject(new JOPair("friend", "garry")), false);
         Assert.Equal(4, manager.GetIntValue("jenny.counter"));
         Assert.Equal("garry", manager.GetStringValue("friend"));
+        manager.SetJsonData(new JSONObject(new JOPair("friend", "jenny")));
+        Assert.Equal(0, manager.GetIntValue("jenny.counter"));
 
         manager.SetJsonData(saved);
         Assert.Equal(2, manager.GetIntValue("garry.counter"));
         Assert.True(manager.GetBoolValue("mary.ep2.sex"));
-        Assert.Equal(0, manager.GetIntValue("jenny.counter"));
         Assert.Equal("none", manager.GetStringValue("friend"));
     }
 
@@ -165,6 +166,7 @@ public class VariablesTests : IDisposable
     [InlineData("10 - 4 - 3", "3")]
     [InlineData("true || false && false", "true")]
     [InlineData("!false == false", "false")]
+    [InlineData("1 < 2 == 2 > 1", "true")]
     [InlineData("garry.counter + 2 >= 2 && friend == 'none' && !mary.ep2.sex", "true")]
     public void OperatorsFollowTheUsualPrecedence(string expression, string expected)
     {
@@ -251,6 +253,7 @@ public class VariablesTests : IDisposable
         Assert.Equal(11, Part<Transform>(canvas, "_variablesRoot").childCount);
         Assert.Equal(11, Part<Transform>(canvas, "_valuesRoot").childCount);
 
+        canvas.GetComponent<CanvasGroup>().alpha = 0;
         DebugCanvas.Show();
         Assert.True(DebugCanvas.IsShow);
         Assert.Equal(1f, canvas.GetComponent<CanvasGroup>().alpha);
