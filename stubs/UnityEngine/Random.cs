@@ -1,9 +1,14 @@
-// Stand-in for the engine (UnityEngine): the engine's random numbers.
+// Stand-in for the engine (UnityEngine): the engine's random numbers, seedable with InitState.
 namespace UnityEngine
 {
     public static partial class Random
     {
         private static System.Random _random = new System.Random();
+
+        public static void InitState(int seed)
+        {
+            _random = new System.Random(seed);
+        }
 
         /// <summary>A float in 0..1, both ends included.</summary>
         public static float value
