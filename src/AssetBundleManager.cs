@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.Json;
+using PNetJson;
 using UnityEngine;
 
 /// <summary>
@@ -116,8 +116,8 @@ public static class AssetBundleManager
         if (_scenes != null)
             return;
 
-        var data = JsonDocument.Parse(Resources.Load<TextAsset>("asset_bundles").text).RootElement;
-        _scenes = data.GetProperty("scenes").EnumerateObject().ToDictionary(p => p.Name, p => p.Value.GetInt32());
-        _bundles = data.GetProperty("bundles").EnumerateObject().ToDictionary(p => int.Parse(p.Name), p => p.Value.EnumerateArray().Select(b => b.GetString()).ToArray());
+        var data = JSONObject.Parse(Resources.Load<TextAsset>("asset_bundles").text);
+        _scenes = data["scenes"].Obj.ToDictionary(p => p.Key, p => (int)p.Value);
+        _bundles = data["bundles"].Obj.ToDictionary(p => int.Parse(p.Key), p => p.Value.Array.Select(b => b.Str).ToArray());
     }
 }
