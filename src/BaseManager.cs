@@ -2,8 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// Singleton base of the managers. Instance takes the scene's component of type T, or creates one
-/// on a new GameObject named after T, keeps it across scene loads, and runs Initialize once for that instance. Subclasses keep
-/// their own Awake methods, so nothing here depends on an Awake being called.
+/// on a new GameObject named after T, keeps it across scene loads, and runs Initialize once for that instance. A manager
+/// that sits in a scene goes through Instance when the scene starts it. Subclasses keep their own Awake and Start
+/// methods (a Start of their own replaces this one), so nothing else here depends on either being called.
 /// </summary>
 public class BaseManager<T> : MonoBehaviour where T : BaseManager<T>
 {
@@ -32,6 +33,15 @@ public class BaseManager<T> : MonoBehaviour where T : BaseManager<T>
 			}
 			return _instance;
 		}
+	}
+
+	/// <summary>
+	/// Runs before the first frame, once the scene's fields are set: the scene's manager becomes the instance.
+	/// </summary>
+	private void Start()
+	{
+		if (_instance == null)
+			_ = Instance;
 	}
 
 	/// <summary>

@@ -17,6 +17,8 @@ public class ScrollRectPanel : MonoBehaviour
     private float _itemWidth = 1f;
 
     private readonly Dictionary<string, HorizontalScrollItem> _items = new Dictionary<string, HorizontalScrollItem>();
+    // The views in the order they were added: they stand side by side in that order.
+    private readonly List<HorizontalScrollItem> _views = new List<HorizontalScrollItem>();
 
     void Awake()
     {
@@ -45,7 +47,10 @@ public class ScrollRectPanel : MonoBehaviour
         if (_items.TryGetValue(id, out scrollItem))
         {
             _items.Remove(id);
+            _views.Remove(scrollItem);
             Destroy(scrollItem.gameObject);
+            for (int i = 0; i < _views.Count; i++)
+                _views[i].Position = i * _itemWidth;
         }
         continueAction();
     }
@@ -61,5 +66,6 @@ public class ScrollRectPanel : MonoBehaviour
         if (icon != null && model != null)
             icon.sprite = model.Icon;
         _items.Add(id, scrollItem);
+        _views.Add(scrollItem);
     }
 }

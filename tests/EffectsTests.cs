@@ -326,7 +326,7 @@ public class EffectsTests
             go.SetActive(false);
             var texture = go.AddComponent<GraphicsManager>().CursorTexture = new Texture2D(8, 8);
             go.SetActive(true);
-            Assert.NotNull(GraphicsManager.Instance);
+            Engine.Step(0.1f);
             return texture;
         };
         Application.platform = RuntimePlatform.Android;

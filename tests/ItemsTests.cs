@@ -109,15 +109,19 @@ public class ItemsTests : IDisposable
         Engine.Reset();
         Assert.Equal(new[] { "item2" }, BaseManager<ItemsManager>.Instance.GetModels().Select(m => m.ID));
 
+        // The views left after a removal stand side by side again, a new one after them.
         panel = ItemsPanel();
         flow = new FungusFlow();
+        flow.Add<ItemCmd>("ItemId", "item1", "Action", ItemCmd.ActionType.Give);
         flow.Add<ItemCmd>("ItemId", "item2", "Action", ItemCmd.ActionType.Take);
+        flow.Add<ItemCmd>("ItemId", "item10", "Action", ItemCmd.ActionType.Give);
         var taken = flow.Mark();
         flow.Run();
         Assert.True(taken.activeSelf);
-        Assert.Empty(BaseManager<ItemsManager>.Instance.GetModels());
+        Assert.Equal(new[] { "item1", "item10" }, BaseManager<ItemsManager>.Instance.GetModels().Select(m => m.ID));
         Engine.Step(0.1f);
-        Assert.Equal(0, panel.transform.childCount);
+        Assert.Equal(new[] { "item1:0", "item10:1" }, Enumerable.Range(0, panel.transform.childCount)
+            .Select(i => panel.transform.GetChild(i)).Select(t => t.name + ":" + t.localPosition.x));
     }
 
     [Fact]
