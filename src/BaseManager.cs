@@ -36,12 +36,12 @@ public class BaseManager<T> : MonoBehaviour where T : BaseManager<T>
 	}
 
 	/// <summary>
-	/// Runs before the first frame, once the scene's fields are set: the scene's manager becomes the instance.
+	/// Runs before the first frame, once the scene's fields are set: the scene's manager becomes the instance
+	/// unless one is already set, and Instance initializes it.
 	/// </summary>
 	private void Start()
 	{
-		if (_instance == null)
-			_ = Instance;
+		_ = Instance;
 	}
 
 	/// <summary>
