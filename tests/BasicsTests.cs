@@ -71,6 +71,10 @@ public class BasicsTests
         manual.AddFigure();
         manual.AddPoint(new Vector2(9.5f, 9.5f));
         Assert.Equal(0f, auto.Compare(manual));
+        // A stroke begun with no point yet neither counts nor breaks the raster.
+        manual.AddFigure();
+        Assert.Equal(2, manual.Figures);
+        manual.Rasterize(rast, 32f);
     }
 
     [Fact]

@@ -88,19 +88,25 @@ namespace Glyphs
 
         public void AddPoint(Vector2 point)
         {
-            // The first point starts a stroke by itself.
-            if (!_fragments.Any())
-                AddFigure();
+            // The first point, and the first one after AddFigure, starts a stroke.
+            if (!_fragments.Any() || _newFigure)
+            {
+                _fragments.Add(new GlyphFragment());
+                _newFigure = false;
+            }
             _fragments.Last().AddPoint(point, Step);
             Rasterized = false;
         }
+
+        bool _newFigure;
 
         /// <summary>
         /// Создать штрих
         /// </summary>
         public void AddFigure()
         {
-            _fragments.Add(new GlyphFragment());
+            // The stroke is created by its first point, so an empty stroke is never counted or rasterized.
+            _newFigure = true;
         }
 
         public void Clear()
@@ -141,6 +147,7 @@ namespace Glyphs
                 // A null fragment parameter draws each stroke at its own position and scale.
                 frag.Rasterize(RasterizeParams, null, TextureSize, DrawingMode);
             }
+            Rasterized = true;
         }
 
         /// <summary>
@@ -150,6 +157,7 @@ namespace Glyphs
         public GlyphFragment RasterizeFragment(int fragNum, RasterizeParameters rastParm, float textureSize, GlyphFragmentParameters fragParm)
         {
             _fragments[fragNum].Rasterize(rastParm, fragParm, textureSize, DrawingMode);
+            Rasterized = false;
 
             return _fragments[fragNum];
         }
