@@ -103,7 +103,8 @@ public class GraphicsManager : BaseManager<GraphicsManager>
 		// through Instance.
 		if (_instance == null) return;
 
-		if (layer == null) return;
+		// Tested with "is", as a destroyed layer equals null yet must still leave the list.
+		if (layer is null) return;
 
 		Instance.ParallaxLayers.Remove(layer);
 	}
@@ -179,6 +180,7 @@ public class GraphicsManager : BaseManager<GraphicsManager>
 	{
 		foreach (var layer in Instance.ParallaxLayers)
 		{
+			if (layer == null) continue;
 			layer.transform.position = layer.StartPosition;
 		}
 	}

@@ -819,6 +819,8 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
         print(GetFilePath(slot));
         if (File.Exists(GetFilePath(slot)))
             File.Delete(GetFilePath(slot));
+        _savesMeta.Remove(slot);
+        SaveMeta();
     }
 
     public static string GetLastSavedSlot()

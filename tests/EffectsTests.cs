@@ -302,6 +302,15 @@ public class EffectsTests
         FungusFlow.Steps(1);
         Assert.False(GameSettings.Parallax);
         Assert.Equal(Vector3.zero, layer.transform.position);
+
+        // A layer destroyed before its Awake never unregisters itself.
+        var lost = new GameObject("Lost");
+        lost.SetActive(false);
+        GraphicsManager.RegisterParallaxObject(lost.AddComponent<ParallaxLayer>());
+        UnityEngine.Object.Destroy(lost);
+        FungusFlow.Steps(1);
+        Assert.True(System.Threading.Tasks.Task.Run(GraphicsManager.UnregisterAllParallaxObjects).Wait(2000));
+        Assert.Empty(GraphicsManager.Instance.ParallaxLayers);
     }
 
     [Fact]

@@ -310,6 +310,8 @@ public class SavesTests : IDisposable
         Assert.Equal(new object[] { 0, 1, 2, 3, 4, -1 }, new[] { "E1D1", "E2D11", "E3D17B", "E3D20G", "E4D00", "A0" }.Select(id => arc.Invoke(null, new object[] { id })));
         SaveLoadManager.ClearSlot("A0");
         Assert.False(File.Exists(SaveLoadManager.GetFilePath("A0")));
+        Assert.Equal("", SaveLoadManager.GetSceneName("A0"));
+        Assert.False(Json(Path.Combine(Application.persistentDataPath, "saves.meta")).TryGetProperty("A0", out _));
     }
 
     [Fact]

@@ -54,6 +54,14 @@ namespace PNetJson
         }
 
         /// <summary>
+        /// Does nothing for a missing key.
+        /// </summary>
+        public void Remove(string key)
+        {
+            _values.Remove(key);
+        }
+
+        /// <summary>
         /// Throws if the text is not JSON; null if it is JSON but not an object.
         /// </summary>
         public static JSONObject Parse(string text)
