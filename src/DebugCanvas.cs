@@ -124,9 +124,10 @@ public class DebugCanvas : BaseManager<DebugCanvas>
                 VariablesManager.Instance.SetValue(_currentVariable, _inputField.text);
                 break;
             case VariableType.Numeric:
-                // int.Parse throws on empty or non-integer text, and CloseVariablePanel is then
-                // not reached.
-                VariablesManager.Instance.SetValue(_currentVariable, int.Parse(_inputField.text));
+                // Empty or non-integer text leaves the value unchanged.
+                int number;
+                if (int.TryParse(_inputField.text, out number))
+                    VariablesManager.Instance.SetValue(_currentVariable, number);
                 break;
             case VariableType.Enum:
                 _toggles.gameObject.SetActive(true);
@@ -134,7 +135,7 @@ public class DebugCanvas : BaseManager<DebugCanvas>
                 string v = null;
                 // Toggle i stands for values[i], in the order VariableClick used. The first
                 // checked toggle wins, and with none checked the value is left unchanged.
-                for (int i = 0; i < values.Count; i++)
+                for (int i = 0; i < values.Count && i < _toggles.childCount; i++)
                 {
                     var t = _toggles.GetChild(i).GetComponent<Toggle>();
                     if (t.isOn)

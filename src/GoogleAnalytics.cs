@@ -85,10 +85,11 @@ public class GoogleAnalytics : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// Destroying the object ends the session.
+    /// Destroying the instance in use ends the session; an unused one leaves it running.
     /// </summary>
     private void OnDestroy()
     {
+        if (_instance != this) return;
         StopSession();
     }
 }

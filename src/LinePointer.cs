@@ -47,7 +47,7 @@ public class LinePointer : MonoBehaviour
 
     public void StartDestroy(Color color)
     {
-        IsActive = true;
+        IsActive = false;
         StartCoroutine(DestroyParticles(color));
     }
 

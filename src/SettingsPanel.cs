@@ -244,11 +244,10 @@ public class SettingsPanel : MonoBehaviour
                          "Graphics Device Type : " + SystemInfo.graphicsDeviceType + "\r\n" +
                          "Graphics Memory Size : " + SystemInfo.graphicsMemorySize;
 
-            // Only the body is escaped; the subject is sent as it is.
             additional = MyEscapeURL(additional);
         }
 
-        Application.OpenURL(mail + "?" + "subject" + "=" + content + "&" + "body" + "=" + additional);
+        Application.OpenURL(mail + "?" + "subject" + "=" + MyEscapeURL(content) + "&" + "body" + "=" + additional);
     }
 
     // replace + to %20

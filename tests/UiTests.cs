@@ -430,7 +430,7 @@ public class UiTests
         var yes = Find<MessageLayer>().GetComponentsInChildren<Button>()[0];
         Assert.Equal("Yes", yes.GetComponentInChildren<Text>().text);
         yes.onClick.Invoke();
-        Assert.StartsWith("mailto:info@support.example?subject=Hi (Android)&body=", Application.OpenedURLs[0]);
+        Assert.StartsWith("mailto:info@support.example?subject=Hi%20(Android)&body=", Application.OpenedURLs[0]);
         Assert.Contains("Phone%20X", Application.OpenedURLs[0]);
 
         p.OnRestoreTransactions();

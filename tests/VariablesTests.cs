@@ -269,7 +269,7 @@ public class VariablesTests : IDisposable
         Assert.Equal(7, manager.GetIntValue("garry.counter"));
         Click(canvas, "garry.counter");
         input.text = "seven";
-        Assert.Throws<FormatException>(() => canvas.VariablePanelOk());
+        canvas.VariablePanelOk();
         Assert.Equal(7, manager.GetIntValue("garry.counter"));
 
         Click(canvas, "mary.ep2.sex");
