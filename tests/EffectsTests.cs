@@ -56,8 +56,10 @@ public class EffectsTests
         var clip = new AnimationClip { name = "play", length = 0.5f, events = new[] { ended } };
         effect.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { clip } };
         var flow = new FungusFlow();
+        flow.Add<ShowAnimatedEffect>();
         flow.Add<ShowAnimatedEffect>("CurrentEffect", effect, "WaitUntilFinished", true);
         var mark = flow.Mark();
+        flow.Add<ShowAnimatedEffect>("CurrentEffect", effect, "Speed", 2f);
 
         flow.Flowchart.ExecuteBlock(flow.Block);
         FungusFlow.Steps(3);
@@ -66,6 +68,7 @@ public class EffectsTests
         Assert.False(mark.activeSelf);
         FungusFlow.Steps(4);
         Assert.True(mark.activeSelf);
+        Assert.Equal(2, effect.GetComponent<Animator>().speed);
     }
 
     [Fact]
@@ -137,6 +140,7 @@ public class EffectsTests
         pendulum.Positions = new[] { -5, 0, 5 }.Select(x => new GameObject("At" + x) { transform = { position = new Vector3(x, 1, 0) } }.transform).ToArray();
         var flow = new FungusFlow();
         var show = flow.Add<ShowPendulumOnLocation>("Display", EffectDisplayType.Show, "Position", PendulumOnLocation.PendulumPosition.Right, "Fog", false);
+        Assert.Equal("Error : no Pendulum", show.GetSummary());
         flow.Run();
         FungusFlow.Steps(2);
         Assert.True(pendulum.Pendulum.gameObject.activeSelf);
@@ -201,6 +205,7 @@ public class EffectsTests
         var left = new GameObject("Left").AddComponent<MascotLocation>();
         left.transform.position = new Vector3(-3, 0, 0);
         var flow = new FungusFlow();
+        flow.Add<ShowMascot>("mascot", mascot, "display", MascotDisplayType.Show);
         flow.Add<ShowMascot>("mascot", mascot, "display", MascotDisplayType.Hide);
         flow.Add<ShowMascot>("mascot", mascot, "display", MascotDisplayType.Show, "pose", calm, "location", left,
             "facing", FacingDirection.Right, "useDefaultSettings", false, "waitUntilFinished", true);

@@ -26,6 +26,10 @@ public class FungusTests
         f.Add<Else>();
         GameObject withoutC = f.Mark();
         f.Add<End>();
+        f.Add<IfAnd>("variables", new[] { c }, "booleanData", new BooleanData(true));
+        f.Add<ElseIfRuntime>("_runtime", Application.platform);
+        GameObject elseIfRuntime = f.Mark();
+        f.Add<End>();
 
         f.Run();
 
@@ -33,6 +37,7 @@ public class FungusTests
         Assert.False(notBoth.activeSelf);
         Assert.False(withC.activeSelf);
         Assert.True(withoutC.activeSelf);
+        Assert.True(elseIfRuntime.activeSelf);
     }
 
     [Fact]

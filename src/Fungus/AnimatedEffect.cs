@@ -28,7 +28,7 @@ namespace Fungus
 				OnEffectEnded();
 			}
 
-			_animator.speed = Speed;
+			_animator.speed = options.Speed;
 			_animator.SetTrigger("play");
 		}
 		

@@ -48,8 +48,8 @@ namespace Fungus
 
         protected virtual void OnFalse()
         {
-            // Same skip logic as CustomConditionBase, but only ElseIf and ElseIfExpression count
-            // as else-if targets here, not the full If.ElseIfCommands set.
+            // Same skip logic as CustomConditionBase: every If.ElseIfCommands type counts as an
+            // else-if target.
             if (CommandIndex >= ParentBlock.CommandList.Count)
             {
                 StopParentBlock();
@@ -87,7 +87,7 @@ namespace Fungus
                         return;
                     }
                 }
-                else if (commandType == typeof(ElseIf) || commandType == typeof(ElseIfExpression))
+                else if (If.ElseIfCommands.Contains(commandType))
                 {
                     // Jumps onto the else-if so that it tests its own condition.
                     Continue(i);

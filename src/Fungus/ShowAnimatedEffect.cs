@@ -31,24 +31,28 @@ namespace Fungus
 				return;
 			}
 
-            // With no effect set, Continue is never called and the block stalls.
+            // With no effect set, there is nothing to play and the block goes on.
             if (CurrentEffect != null)
             {
                 // Reparented without keeping its world position, so it takes its place relative to
                 // EffectLocation.
                 CurrentEffect.transform.SetParent(_location, false);
-                // Only WaitUntilFinished comes from the fields. Speed and UseDefaultValues are not
-                // passed.
+                // WaitUntilFinished and Speed come from the fields; with UseDefaultValues the
+                // effect's own Speed is used.
                 var options = new EffectOption
                 {                     
                     Alpha = 1,                     
                     FadeDuration = 0.5f,                     
-                    Speed = 1,                     
+                    Speed = UseDefaultValues ? CurrentEffect.Speed : Speed,
                     WaitUntilFinished = WaitUntilFinished
                 };                  
                 // PlayEffect receives Continue as its callback and decides when the block moves
                 // on.
                 CurrentEffect.PlayEffect(options, Continue);
+            }
+            else
+            {
+                Continue();
             }
         }
 

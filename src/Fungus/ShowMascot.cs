@@ -60,9 +60,15 @@ namespace Fungus
 					Continue();
 					break;
 				
-				// With no location set, the mascot reappears at its current location. Continue is
-				// passed as the callback, so the location decides when the block resumes.
+				// With no location set, the mascot reappears at its current location; one never
+				// placed has none, and the block goes on. Continue is passed as the callback, so the
+				// location decides when the block resumes.
 				case MascotDisplayType.Show:
+					if (location == null && mascot.CurrentLocation == null)
+					{
+						Continue();
+						return;
+					}
 					(location == null ? mascot.CurrentLocation : location).Show(options, Continue);
 					break;
 				

@@ -55,9 +55,10 @@ namespace Fungus
 		//==============================================================================
 		public override string GetSummary()
 		{
-			// This looks the tag up every time the summary is drawn, and needs an object tagged
-			// "effects_root" to exist in the scene.
-			if (GameObject.FindGameObjectWithTag("effects_root").GetComponentsInChildren<PendulumOnLocation>().Count() == 0)
+			// This looks the tag up every time the summary is drawn; with no object tagged
+			// "effects_root" in the scene there is no pendulum either.
+			GameObject root = GameObject.FindGameObjectWithTag("effects_root");
+			if (root == null || root.GetComponentsInChildren<PendulumOnLocation>().Count() == 0)
 			{
 				return  "Error : no Pendulum";
 			}
