@@ -75,10 +75,10 @@ namespace Fungus
 			{
 				_lastDist = _nextDist;
 				
-				// _nextDist is always 1 plus a value in the range -A/2 to A/2, so it stays
-				// positive for amplitudes up to 2. That means pos is usually false and distortion
-				// mostly dims.
-				bool pos = _lastDist <= 0;
+				// _nextDist is always 1 plus a value in the range -A/2 to A/2: it goes above one
+				// after a segment that ended at or below one, and below one after one that ended
+				// above, so distortion alternates around one.
+				bool pos = _lastDist <= 1;
 				
 				_nextDist = 1 + UnityEngine.Random.Range(pos ? 0 : -DistortAmplitude/2, pos ? DistortAmplitude/2 : 0);
 				

@@ -94,6 +94,10 @@ namespace Fungus
                             DragChanged(false);
                         });
                 }
+                else
+                {
+                    DragChanged(false);
+                }
             }
 		}
 		
