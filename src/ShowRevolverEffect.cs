@@ -18,7 +18,9 @@ public class ShowRevolverEffect : Command
 	{
 		if (_effect == null)
 		{
-			_effect = GameObject.FindGameObjectWithTag("effects_root").GetComponentInChildren<RevolverEffect>();
+			var root = GameObject.FindGameObjectWithTag("effects_root");
+			if (root != null)
+				_effect = root.GetComponentInChildren<RevolverEffect>();
 		}
 		
 		if (_location == null)

@@ -115,10 +115,13 @@ public class EffectsTests
     public void ShowRevolverEffectMovesTheRevolverToTheLocationAndFadesIt()
     {
         var location = EffectLocation();
-        var root = new GameObject("Effects") { tag = "effects_root" };
-        var revolver = Faded<RevolverEffect>("Revolver", root.transform);
         var flow = new FungusFlow();
         var command = flow.Add<ShowRevolverEffect>("Display", EffectDisplayType.Show);
+        // With no effects root in the scene there is no revolver, and the block goes on.
+        flow.Run();
+        Assert.False(flow.Block.IsExecuting());
+        var root = new GameObject("Effects") { tag = "effects_root" };
+        var revolver = Faded<RevolverEffect>("Revolver", root.transform);
         flow.Run();
         FungusFlow.Steps(6);
         Assert.Equal(location.position, revolver.transform.position);
