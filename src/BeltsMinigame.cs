@@ -57,6 +57,9 @@ public class BeltsMinigame : MiniGameBase
 
     void GoodBelt(Belt belt)
     {
+        // A counted belt loosened and tightened back again is not counted twice.
+        if (System.Array.IndexOf(Belts, belt) != _tightenedCount)
+            return;
         AudioManager.PlaySound(BeltSound);
         MeriamAnimator.SetTrigger("play");
 

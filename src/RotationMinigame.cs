@@ -54,9 +54,10 @@ public class RotationMinigame : MiniGameBase, IBeginDragHandler, IEndDragHandler
         // against pixel distances.
         var radius = Vector2.Distance(MousePosition, transform.position);
         var part = GetRotatingPart(radius);
+        // A drag away from every ring turns none, not the ring of the last drag.
+        _currentPart = part;
         if (part == null)
             return;
-        _currentPart = part;
         // Stops any snapping rotation so the drag starts from where the ring is now.
         _currentPart.StopRotate();
     }

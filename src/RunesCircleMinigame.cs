@@ -179,8 +179,7 @@ public class RunesCircleMinigame : MiniGameBase
         }
         else
         {
-            // This is null if the rune has no recorded position, for example after a hint moved it
-            // without updating the stack.
+            // The stack cell or slot that the rune was dragged from.
             var previousPosition = GetPreviousPosition(rune);
 
             // If the target is occupied, the two runes swap places.
@@ -285,18 +284,20 @@ public class RunesCircleMinigame : MiniGameBase
             RunePentaxPosition p = _pentaxPositions[order[i]];
             DraggableRune rune = _pentaxPositions[order[i]].RequiredRune;
             rune.MoveToPosition(p.Position, rune.Speed / 3);
+            // The rune's place, a stack cell or another slot, takes the rune that held the slot, so
+            // no rune is left without a place.
+            RunePosition previousPosition = GetPreviousPosition(rune);
+            previousPosition.CurrentRune = p.CurrentRune;
+            if (p.CurrentRune != null && p.CurrentRune != rune)
+                p.CurrentRune.MoveToPosition(previousPosition.Position);
             p.CurrentRune = rune;
-            // First throws if the required rune is no longer in the stack, for example when it is
-            // already placed.
-            RuneStackPosition stackPos = _stackPositions.First(s => s.CurrentRune == rune);
-            stackPos.CurrentRune = null;
         }
     }
 
     public void CanDrag(bool value)
     {
-        // Only real runes are toggled; fake runes stay draggable.
-        foreach (var d in Runes)
+        // Real and fake runes alike are toggled.
+        foreach (var d in Runes.Concat(FakeRunes))
         {
             d.CanDrag(value);
         }

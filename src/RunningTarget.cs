@@ -20,7 +20,12 @@ public class RunningTarget : MonoBehaviour
 
     internal void Clear()
     {
-        // Undoes any fall offset still left over, so the target returns to its upright spot.
+        // Stops a fall still running and undoes any fall offset left over, so the target returns to
+        // its upright spot.
+        if (_falling != null)
+        {
+            StopCoroutine(_falling);
+        }
         transform.localPosition += new Vector3(_gap, 0, 0);
         _gap = 0;
     }

@@ -247,6 +247,9 @@ public class MinigamesTests
         Near(new Vector3(1, 0), belts[0].RightBelt.transform.position);
         Click(1, 0);
         Click(1, 0);
+        // Loosened and tightened back, the first belt is not counted twice.
+        Click(-1, 0);
+        Click(1, 0);
         Assert.Equal(0, Sent("done"));
         Click(1, 2);
         Assert.Equal(1, Sent("done"));
@@ -326,20 +329,23 @@ public class MinigamesTests
         Assert.Equal(1, Sent("fail"));
 
         var data = new PointerEventData(null);
-        Action<float> drag = degrees =>
+        Action<float, float> drag = (degrees, r) =>
         {
-            Input.mousePosition = new Vector3(550, 500);
+            Input.mousePosition = new Vector3(500 + r, 500);
             game.OnBeginDrag(data);
-            Input.mousePosition = new Vector3(500 + 50 * (float)Math.Cos(degrees * Math.PI / 180), 500 + 50 * (float)Math.Sin(degrees * Math.PI / 180));
+            Input.mousePosition = new Vector3(500 + r * (float)Math.Cos(degrees * Math.PI / 180), 500 + r * (float)Math.Sin(degrees * Math.PI / 180));
             game.OnDrag(data);
             game.OnEndDrag(data);
             FungusFlow.Steps(7);
         };
         Func<RotatingPart, float> z = part => (float)Math.Abs(Math.IEEERemainder(part.transform.eulerAngles.z, 360));
-        drag(-40);
+        drag(-40, 50);
         Assert.Equal(60, z(parts[0]), 2);
         Assert.False(lockObject.activeSelf);
-        drag(-55);
+        // A drag away from every ring turns none.
+        drag(90, 300);
+        Assert.Equal(60, z(parts[0]), 2);
+        drag(-55, 50);
         Assert.Equal(0, z(parts[0]), 2);
         Assert.True(lockObject.activeSelf);
         Assert.Equal(1, Sent("done"));
@@ -386,6 +392,20 @@ public class MinigamesTests
         FungusFlow.Steps(21);
         Assert.Equal(2, r.Count(rune => rune.transform.position.y == 2));
         Assert.Equal(2, Sent("done"));
+
+        // Hints with the required rune in a wrong slot and a fake in the other: each rune that held
+        // a hinted slot takes the hinted rune's place, and a later drop works.
+        foreach (var old in UnityEngine.Object.FindObjectsOfType<DraggableRune>())
+            old.gameObject.SetActive(false);
+        (game, r) = build(100);
+        Enable(game);
+        Swipe(new Vector2(-0.3f, -1.7f), new Vector2(2, 2));
+        Swipe(new Vector2(1.1f, -2.4f), new Vector2(-2, 2));
+        game.Help(2);
+        FungusFlow.Steps(11);
+        Near(new Vector3(-0.3f, -3.1f), game.FakeRunes[0].transform.position);
+        Swipe(new Vector2(-0.3f, -3.1f), new Vector2(1.1f, -2.4f));
+        Assert.Equal(3, Sent("done"));
     }
 
     private static ShootMinigame Shooting(ShootTargetFactory factory, params object[] fields)
@@ -474,5 +494,14 @@ public class MinigamesTests
         FungusFlow.Steps(4);
         Assert.Equal(1, Sent("mistake"));
         Assert.Equal(2, Sent("fail"));
+
+        // A restart while a target still falls stops the fall.
+        Mouse(2, 0);
+        Input.SetMouseButton(0, true);
+        Engine.Step(0.1f);
+        Input.SetMouseButton(0, false);
+        Enable(game);
+        FungusFlow.Steps(4);
+        Near(new Vector3(2, 0), targets[1].transform.position);
     }
 }
