@@ -9,6 +9,7 @@ public class DraggableRune : MonoBehaviour
     private Collider2D _collider;
     private Camera _camera;
     private bool _canDrag = true;
+    private bool _dragAllowed = true;
     private Vector3 _lastPosition;
     private Vector3 _offset;
     private Coroutine _dragCoroutine;
@@ -70,6 +71,7 @@ public class DraggableRune : MonoBehaviour
     public void CanDrag(bool value)
     {
         _canDrag = value;
+        _dragAllowed = value;
     }
 
     public void ReturnToLastPosition()
@@ -105,7 +107,8 @@ public class DraggableRune : MonoBehaviour
 
     IEnumerator MoveCoroutine(Vector3 position, float speed)
     {
-        // Dragging and clicks are disabled for the whole move and restored when it ends.
+        // Dragging and clicks are disabled for the whole move; when it ends, dragging is as CanDrag
+        // last set it.
         _canDrag = false;
         _collider.enabled = false;
 
@@ -124,7 +127,7 @@ public class DraggableRune : MonoBehaviour
 
         transform.position = position;
 
-        _canDrag = true;
+        _canDrag = _dragAllowed;
         _collider.enabled = true;
     }
 }

@@ -61,7 +61,9 @@ public class ElixirMinigame : MiniGameBase
         float max = Math.Max(weight.x, Math.Max(weight.y, weight.z));
         if (min < 0)
         {
-            weight = new Vector3(weight.x + min, weight.y + min, weight.z + min);
+            // Shifts every component up so the smallest is zero.
+            weight = new Vector3(weight.x - min, weight.y - min, weight.z - min);
+            max -= min;
         }
         // Components are divided by the largest so the strongest channel reaches full intensity,
         // e.g. (2,1,0.5) becomes (1,0.5,0.25).

@@ -12,6 +12,7 @@ public class ShootBottlesFactory : ShootTargetFactory
 
     private ShootMinigame _shootMinigame;
     private int _bottlesInAir;
+    private Coroutine _throwRoutine;
 
     public override void SetShootMinigame(ShootMinigame minigame)
     {
@@ -21,6 +22,7 @@ public class ShootBottlesFactory : ShootTargetFactory
 
         // Set to 1 so the following Throw drops it to 0 and starts the first volley.
         _bottlesInAir = 1;
+        _throwRoutine = null;
         Throw();
     }
 
@@ -35,10 +37,11 @@ public class ShootBottlesFactory : ShootTargetFactory
         if (!_active) return;
         _bottlesInAir--;
 
-        if (_bottlesInAir == 0)
+        // A volley still throwing makes up the count itself, so no second one starts.
+        if (_bottlesInAir == 0 && _throwRoutine == null)
         {
             // After two good hits, BottlesStack bottles are thrown at once.
-            StartCoroutine(ThrowRoutine(_shootMinigame.GoodScore >= 2 ? BottlesStack : 1));
+            _throwRoutine = StartCoroutine(ThrowRoutine(_shootMinigame.GoodScore >= 2 ? BottlesStack : 1));
         }
     }
 
@@ -59,8 +62,9 @@ public class ShootBottlesFactory : ShootTargetFactory
             rigbody.AddForce(transform.localToWorldMatrix.MultiplyVector(Vector3.up) * Random.Range(MinThrowForce, MaxThrowForce), ForceMode2D.Impulse);
             _bottlesInAir++;
             // The count rises as each bottle spawns; a Throw during this loop lowers the count
-            // without starting a new volley.
+            // without starting a new volley, and the loop throws again to make it up.
             yield return new WaitForSeconds(ThrowDelay / 2);
         }
+        _throwRoutine = null;
     }
 }
