@@ -77,8 +77,8 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
         {
             // An icon name not found among Icons falls back to the default icon's name, so the
             // stored meta always names a sprite that exists.
-            var res = BaseManager<SaveLoadManager>.Instance.Icons.Where(s => s.name == value).FirstOrDefault();
-            if (res != null)
+            var icon = BaseManager<SaveLoadManager>.Instance.Icons.Where(s => s.name == value).FirstOrDefault();
+            if (icon != null)
                 _currentIcon = value;
             else
                 _currentIcon = BaseManager<SaveLoadManager>.Instance.DefaultIcon.name;
@@ -102,13 +102,13 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
 
     private void LoadMeta()
     {
-        string items_path = Path.Combine(Application.persistentDataPath, "saves.meta");
+        string metaPath = Path.Combine(Application.persistentDataPath, "saves.meta");
 
-        if (File.Exists(items_path))
+        if (File.Exists(metaPath))
         {
             // The meta file is expected to hold a JSON object keyed by slot id. If there is no
             // file, the meta starts empty.
-            _savesMeta = (JSONObject)JSONObject.Parse(File.ReadAllText(items_path));
+            _savesMeta = (JSONObject)JSONObject.Parse(File.ReadAllText(metaPath));
         }
         else
         {
@@ -118,8 +118,8 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
 
     private static void SaveMeta()
     {
-        string items_path = Path.Combine(Application.persistentDataPath, "saves.meta");
-        File.WriteAllText(items_path, _savesMeta.ToString());
+        string metaPath = Path.Combine(Application.persistentDataPath, "saves.meta");
+        File.WriteAllText(metaPath, _savesMeta.ToString());
     }
 
     internal static int GetArc(string id)
@@ -729,15 +729,15 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
     {
         // Saved object ids missing from the current scene's registry are logged and skipped, and
         // the rest are still restored.
-        foreach (var saveObjs in (json["objects"].Obj.Keys))
+        foreach (var objectId in (json["objects"].Obj.Keys))
         {
-            if (!BaseManager<SaveLoadManager>.Instance._objects.ContainsKey(saveObjs))
+            if (!BaseManager<SaveLoadManager>.Instance._objects.ContainsKey(objectId))
             {
-                Debug.LogErrorFormat("key '{0}' does not present in save", saveObjs);
+                Debug.LogErrorFormat("key '{0}' does not present in save", objectId);
                 continue;
             }
 
-            BaseManager<SaveLoadManager>.Instance._objects[saveObjs].SetState(json["objects"][saveObjs]);
+            BaseManager<SaveLoadManager>.Instance._objects[objectId].SetState(json["objects"][objectId]);
         }
 
         // Runs after the objects are restored. Both happen in the loading callback, before
@@ -749,26 +749,26 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
         {
             foreach (var v in fungusFlowchart.Variables)
             {
-                var obj = json["fungus_variables"][v.Key];
-                if (obj != null)
+                var value = json["fungus_variables"][v.Key];
+                if (value != null)
                 {
                     // The JSON type picks the cast. A stored string or boolean whose Fungus
                     // variable has a different type makes this cast throw.
-                    switch (obj.Type)
+                    switch (value.Type)
                     {
                         case PNetJson.JSONValueType.Boolean:
-                            ((BooleanVariable)v).Value = obj;
+                            ((BooleanVariable)v).Value = value;
                             break;
                         case PNetJson.JSONValueType.String:
-                            ((StringVariable)v).Value = obj;
+                            ((StringVariable)v).Value = value;
                             break;
                         case PNetJson.JSONValueType.Number:
                             // A number may belong to either a float or an integer variable, so the
                             // variable's own type decides.
                             if (v is FloatVariable)
-                                ((FloatVariable)v).Value = obj;
+                                ((FloatVariable)v).Value = value;
                             if (v is IntegerVariable)
-                                ((IntegerVariable)v).Value = obj;
+                                ((IntegerVariable)v).Value = value;
                             break;
                     }
                 }
@@ -845,9 +845,9 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
         {
             var iconid = _savesMeta[slot]["icon"];
 
-            var res = BaseManager<SaveLoadManager>.Instance.Icons.Where(s => s.name == (string)iconid).FirstOrDefault();
-            if (res != null)
-                defaultSprite = res;
+            var icon = BaseManager<SaveLoadManager>.Instance.Icons.Where(s => s.name == (string)iconid).FirstOrDefault();
+            if (icon != null)
+                defaultSprite = icon;
         }
         
         return defaultSprite;
