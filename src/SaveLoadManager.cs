@@ -263,7 +263,7 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
 
         var saveObjs = BaseManager<SaveLoadManager>.Instance._objects; 
 
-        var snapshot =  new JSONObject
+        return new JSONObject
         {
             new JOPair("scene", SceneManager.GetActiveScene().name),
             new JOPair("last_command", BaseManager<SaveLoadManager>.Instance._lastExecutedCommand),
@@ -271,8 +271,6 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
             new JOPair("fungus_variables", new JSONObject(fungusFlowchart.Variables.Select(GetPairFromFungVar))),
             new JOPair("objects", new JSONObject(saveObjs.Select(o => new JOPair(o.Key.ToString(), o.Value.GetState()))))
         };
-
-        return snapshot;
     }
 
     /// <summary>
@@ -301,9 +299,7 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
         }
         else ls.Add(new JOPair("objects", new JSONObject()));
 
-        var snapshot = new JSONObject(ls);
-
-        return snapshot;
+        return new JSONObject(ls);
     }
 
     public static void ClearOldSaves()
