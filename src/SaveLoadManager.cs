@@ -701,7 +701,7 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
 
         // The first callback restores the state once the scene exists, and the second resumes the
         // story.
-        LayersManager.GetLayer<LoadingLayer>().Instantiate((string)json["scene"],
+        LayersManager.GetLayer<LoadingLayer>().Instantiate(json["scene"],
                                               () => ApplyLoadedScene(json),
                                               () => BeginLoadedScene(json));
     }
@@ -865,13 +865,13 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
                 {
                     // Auto slots show their save time, manual slots show their user-given name,
                     // and episode slots show a localized label keyed by the lowercased id.
-                    return new DateTime(long.Parse((string)_savesMeta[slot]["date"])).ToString();
+                    return new DateTime(long.Parse(_savesMeta[slot]["date"])).ToString();
                 }
                 break;
             case "M":
                 if (_savesMeta.ContainsKey(slot))
                 {
-                    return (string)_savesMeta[slot]["name"];
+                    return _savesMeta[slot]["name"];
                 }
                 break;
             case "E":
