@@ -24,7 +24,7 @@ public class GoogleAnalytics : MonoBehaviour
             if (_instance == null)
             {
                 _instance = new GameObject("Google Analytics", typeof(GoogleAnalytics)).
-                        GetComponent<GoogleAnalytics>() as GoogleAnalytics;
+                        GetComponent<GoogleAnalytics>();
                 _instance.Inst();
             }
 
