@@ -40,7 +40,7 @@ public abstract class CustomConditionBase : Fungus.Command
 		// comments and labels.
 		for (int i = CommandIndex + 1; i < ParentBlock.CommandList.Count; i++)
         {
-			Fungus.Command command = (Fungus.Command)ParentBlock.CommandList[i];
+			Fungus.Command command = ParentBlock.CommandList[i];
 			if (command == null)
 				continue;
 			

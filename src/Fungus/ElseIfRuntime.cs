@@ -46,7 +46,7 @@ namespace Fungus
             for (int i = CommandIndex + 1; i < ParentBlock.CommandList.Count; ++i)
             {
 
-                Command nextCommand = (Command)ParentBlock.CommandList[i];
+                Command nextCommand = ParentBlock.CommandList[i];
                 if (nextCommand.IndentLevel != currentIndentLevel)
                 {
                     continue;

@@ -59,7 +59,7 @@ namespace Fungus
             // Finds the next enabled, non-comment command at this indent to decide where to jump.
             for (int i = CommandIndex + 1; i < ParentBlock.CommandList.Count; i++)
             {
-                Command command = (Command)ParentBlock.CommandList[i];
+                Command command = ParentBlock.CommandList[i];
                 if (command == null)
                     continue;
 

@@ -71,7 +71,7 @@ namespace Fungus
             // looking for where to resume.
             for (int i = CommandIndex + 1; i < ParentBlock.CommandList.Count; i++)
             {
-                Command command = (Command)ParentBlock.CommandList[i];
+                Command command = ParentBlock.CommandList[i];
                 if (command == null)
                     continue;
 
