@@ -132,7 +132,7 @@ public class DebugCanvas : BaseManager<DebugCanvas>
             case VariableType.Enum:
                 _toggles.gameObject.SetActive(true);
                 var values = VariablesManager.Instance.GetEnumValues(_currentVariable) as List<string>;
-                string v = null;
+                string chosenFlag = null;
                 // Toggle i stands for values[i], in the order VariableClick used. The first
                 // checked toggle wins, and with none checked the value is left unchanged.
                 for (int i = 0; i < values.Count && i < _toggles.childCount; i++)
@@ -140,15 +140,15 @@ public class DebugCanvas : BaseManager<DebugCanvas>
                     var t = _toggles.GetChild(i).GetComponent<Toggle>();
                     if (t.isOn)
                     {
-                        v = values[i];
+                        chosenFlag = values[i];
                         break;
                     }
                 }
-                if (v != null)
+                if (chosenFlag != null)
                 {
                     // The name is wrapped in single quotes before parsing, e.g. Red becomes 'Red'.
                     // The result of Calculate is what gets stored.
-                    VariablesManager.Instance.SetValue(_currentVariable, GalveLia.Play.VariableCondition.Parse("'" + v + "'").Calculate(VariablesManager.Instance));
+                    VariablesManager.Instance.SetValue(_currentVariable, GalveLia.Play.VariableCondition.Parse("'" + chosenFlag + "'").Calculate(VariablesManager.Instance));
                 }
                 break;
             default:
@@ -267,7 +267,7 @@ public class DebugCanvas : BaseManager<DebugCanvas>
             case VariableType.Enum:
                 _toggles.gameObject.SetActive(true);
                 var values = VariablesManager.Instance.GetEnumValues(variable) as List<string>;
-                var toggle = VariablesManager.Instance.GetStringValue(variable);
+                var currentFlag = VariablesManager.Instance.GetStringValue(variable);
                 for (int i = 0; i < _toggles.childCount; i++)
                 {
                     var t = _toggles.GetChild(i).GetComponent<Toggle>();
@@ -277,7 +277,7 @@ public class DebugCanvas : BaseManager<DebugCanvas>
                     {
                         t.gameObject.SetActive(true);
                         t.GetComponentInChildren<Text>().text = values[i];
-                        t.isOn = values[i] == toggle;
+                        t.isOn = values[i] == currentFlag;
                     }
                     else
                     {
