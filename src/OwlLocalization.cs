@@ -71,9 +71,9 @@ public class OwlLocalization : OwlLocalizationExtraAsset
     /// </summary>
     public static void ReadTextAsset(string asset, Dictionary<string, Dictionary<string, string>> strings, List<string> languages)
     {
-        var obj = JSONValue.Parse (asset);
+        var json = JSONValue.Parse (asset);
         // метки label переводов
-        foreach (var label in obj.Obj)
+        foreach (var label in json.Obj)
         {
             // ключ перевода
             if (strings != null && (!strings.ContainsKey(label.Key)))
@@ -164,10 +164,10 @@ public class OwlLocalization : OwlLocalizationExtraAsset
                 var label = obj.GetStringId();
                 if (_strings.ContainsKey(label))
                 {
-                    var dd = _strings[label];
-                    if (dd.ContainsKey(ActiveLanguage))
+                    var translations = _strings[label];
+                    if (translations.ContainsKey(ActiveLanguage))
                     {
-                        obj.SetStandardText(dd[ActiveLanguage]);
+                        obj.SetStandardText(translations[ActiveLanguage]);
                     }
                 }
             }
@@ -184,10 +184,10 @@ public class OwlLocalization : OwlLocalizationExtraAsset
     {
         if (_strings.ContainsKey(label))
         {
-            var dd = _strings[label];
-            if (dd.ContainsKey(ActiveLanguage))
+            var translations = _strings[label];
+            if (translations.ContainsKey(ActiveLanguage))
             {
-                return dd[ActiveLanguage];
+                return translations[ActiveLanguage];
             }
         }
         return string.Empty;
