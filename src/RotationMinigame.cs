@@ -92,17 +92,17 @@ public class RotationMinigame : MiniGameBase, IBeginDragHandler, IEndDragHandler
             float angle = part.transform.eulerAngles.z;
             // A ring counts as aligned when angle 0 falls inside its section, for example z 350
             // with SectionAngle 30 gives 335 to 365, which becomes -25 to 5 after wrapping.
-            float angle2 = angle + part.SectionAngle / 2;
-            float angle3 = angle - part.SectionAngle / 2;
+            float sectionEnd = angle + part.SectionAngle / 2;
+            float sectionStart = angle - part.SectionAngle / 2;
 
-            if (angle2 > 360 || angle3 > 360)
+            if (sectionEnd > 360 || sectionStart > 360)
             {
-                angle2 -= 360;
-                angle3 -= 360;
+                sectionEnd -= 360;
+                sectionStart -= 360;
             }
             // One misaligned ring is enough to stop the check, so the lock only appears when every
             // ring is aligned.
-            if (angle2 < 0 || angle3 > 0)
+            if (sectionEnd < 0 || sectionStart > 0)
                 return;
         }
 
