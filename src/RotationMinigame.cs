@@ -78,7 +78,6 @@ public class RotationMinigame : MiniGameBase, IBeginDragHandler, IEndDragHandler
         if (_currentPart == null)
             return;
         Vector2 center = transform.position;
-        var currentAngle = Vector2.Angle(_lastPosition, MousePosition);
         // Rotates by the angle between the last and current pointer vectors around the centre, so
         // the ring follows the pointer without jumping.
         _currentPart.transform.rotation *= Quaternion.FromToRotation(_lastPosition - center, MousePosition - center);
