@@ -32,7 +32,7 @@ public class FlyingBottle : MonoBehaviour
             {
                 Debris[i].enabled = true;
                 // Each shard flies outward from the body's centre of mass at a random speed.
-                _debrisForce[i] = ((Vector3)Debris[i].transform.localPosition - (Vector3)bodyRigidbody.centerOfMass).normalized * Random.Range(MinDebrisForce, MaxDebrisForce);
+                _debrisForce[i] = (Debris[i].transform.localPosition - (Vector3)bodyRigidbody.centerOfMass).normalized * Random.Range(MinDebrisForce, MaxDebrisForce);
             }
             _broken = true;
             AudioManager.PlaySound(BrokeSound);
