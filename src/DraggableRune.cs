@@ -114,14 +114,14 @@ public class DraggableRune : MonoBehaviour
 
         // Velocity is proportional to the starting distance, so every move takes about 1/speed
         // seconds regardless of length.
-        Vector3 direction = (position - transform.position) * speed;
-        var mov = direction * Time.deltaTime;
+        Vector3 velocity = (position - transform.position) * speed;
+        var mov = velocity * Time.deltaTime;
 
         // Stops when the next step would overshoot, then snaps exactly to the target.
         while (Vector3.Distance(transform.position, position) > mov.magnitude)
         {
             transform.position += mov;
-            mov = direction * Time.deltaTime;
+            mov = velocity * Time.deltaTime;
             yield return null;
         }
 
