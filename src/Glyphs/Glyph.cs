@@ -175,19 +175,19 @@ namespace Glyphs
             var f = _fragments.Count;
             float c = 0f;
 
-            float[][] arr1 = new float[f][];
-            var arr2 = new GlyphFragment[f];
+            float[][] scores = new float[f][];
+            var redrawn = new GlyphFragment[f];
 
             for (int i = 0; i < f; i++)
             {
                 var frag = _fragments[i];
-                arr1[i] = new float[f];
+                scores[i] = new float[f];
                 for (int j = 0; j < f; j++)
                 {
                     // Reads this stroke's Params and raster, so this glyph must be rasterized
                     // first. The argument's strokes are redrawn on each pass.
-                    arr2[j] = glyph.RasterizeFragment(j, RasterizeParams, TextureSize, frag.Params);
-                    arr1[i][j] = frag.Compare(arr2[j]);
+                    redrawn[j] = glyph.RasterizeFragment(j, RasterizeParams, TextureSize, frag.Params);
+                    scores[i][j] = frag.Compare(redrawn[j]);
                 }
             }
 
@@ -210,9 +210,9 @@ namespace Glyphs
                         //если текущий второй отрезок уже использован, то пропускаем его
                         if (used[1].Contains(k)) continue;
 
-                        if (arr1[j][k] > maximum)
+                        if (scores[j][k] > maximum)
                         {
-                            maximum = arr1[j][k];
+                            maximum = scores[j][k];
                             maxI = j;
                             maxJ = k;
                         }
