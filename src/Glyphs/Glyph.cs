@@ -173,7 +173,6 @@ namespace Glyphs
                 return 0;
 
             var f = _fragments.Count;
-            float c = 0f;
 
             float[][] scores = new float[f][];
             var redrawn = new GlyphFragment[f];
@@ -356,7 +355,6 @@ namespace Glyphs
             if (_rasterArray.Length != frag._rasterArray.Length)
                 return 0;
 
-            int n = _size;
             float s = 0;
             float m = 0;
             for (int i = 0; i < _size; i++)
