@@ -219,9 +219,8 @@ public class SettingsPanel : MonoBehaviour
     void SendEmail(bool withInfo)
     {
         string subject = OwlLocalization.GetLocalizedText("menu.settings.send_email.content");
-        // Holds the recipient address, not the message body.
-        string body = "info@support.example";
-        string mail = "mailto:" + body;
+        string address = "info@support.example";
+        string mail = "mailto:" + address;
 
         string content = subject;
         // The suffix is added on every platform.
