@@ -29,11 +29,11 @@ public class ColorModifier : MonoBehaviour , IColorModified
 	{
 		// NOTE : prevent cycle
 		
-		foreach (var alphaMod in GetComponentsInChildren<IColorModified>())
+		foreach (var colorMod in GetComponentsInChildren<IColorModified>())
 		{
-			if (alphaMod == (object)this || alphaMod.transform.parent != transform) continue;
+			if (colorMod == (object)this || colorMod.transform.parent != transform) continue;
 			
-			yield return alphaMod;
+			yield return colorMod;
 		}
 	}
 
