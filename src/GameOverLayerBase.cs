@@ -23,7 +23,7 @@ public class GameOverLayerBase : LayerBase, IFungusInputAllower
     public void RestartButtonClick()
     {
         // The layer is popped first, even when no restart events were given.
-        LayersManager.Pop((LayerBase)this);
+        LayersManager.Pop(this);
         if (_restartEvents == null)
         {
             return;
