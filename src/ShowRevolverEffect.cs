@@ -66,9 +66,6 @@ public class ShowRevolverEffect : Command
           return "Error : no Effect location";
       }
 
-      string summary = Display.ToString();
-
-
-      return summary;
+      return Display.ToString();
 	}
 }
