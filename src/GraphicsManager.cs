@@ -43,12 +43,12 @@ public class GraphicsManager : BaseManager<GraphicsManager>
 		float pixelsPerUnit = settings.PixelsPerUnit;
 		var baseScreenSize = settings.BaseScreenSize;
 
-		float scaleX = 1.0f * Screen.width / Screen.height;
+		float screenAspect = 1.0f * Screen.width / Screen.height;
 		// Wider screens than the base aspect fit by height, narrower ones fit by width, so the
 		// base area always stays visible.
-		float result = scaleX > settings.BaseScreenSize.x / settings.BaseScreenSize.y
+		float result = screenAspect > settings.BaseScreenSize.x / settings.BaseScreenSize.y
 			? (baseScreenSize.y / pixelsPerUnit / 2.0f)
-			: (baseScreenSize.x / pixelsPerUnit / 2.0f / scaleX);
+			: (baseScreenSize.x / pixelsPerUnit / 2.0f / screenAspect);
 		return parallax ? result * ParallaxScale : result;
 	}
 
