@@ -19,7 +19,7 @@ public class BasicsTests
     }
 
     [Fact]
-    public void HelperJobs()
+    public void HelperTellsOddFindsChildDepthFirstRotatesAndFormatsLines()
     {
         Engine.Reset();
         Assert.True(3.IsOdd());
