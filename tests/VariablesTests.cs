@@ -312,7 +312,7 @@ public class VariablesTests : IDisposable
         var canvas = NewDebugCanvas();
         var layers = new GameObject("Layers").AddComponent<LayersManager>();
         UnityEngine.Object.DontDestroyOnLoad(layers.gameObject);
-        layers.LayerPrefabs.Add((LayerBase)Engine.CreatePrefab("Loading").AddComponent<LoadingLayer>());
+        layers.LayerPrefabs.Add(Engine.CreatePrefab("Loading").AddComponent<LoadingLayer>());
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", _data);
         new GameObject("Saves").AddComponent<SaveLoadManager>().DefaultIcon = new Sprite { name = "default" };
         new GameObject("Door").AddComponent<SaveableObject>().ID = "door";
