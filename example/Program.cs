@@ -49,9 +49,9 @@ public static class Program
         Console.WriteLine("Block finished: " + !block.IsExecuting());
         Console.WriteLine("garry.counter = " + VariablesManager.Instance.GetStringVirtualValue("garry.counter"));
         Console.WriteLine("friend = " + VariablesManager.Instance.GetStringVirtualValue("friend"));
-        Console.WriteLine("Items owned: " + string.Join(", ", BaseManager<ItemsManager>.Instance.GetModels().Select(m => m.ID)));
-        Console.WriteLine("Achievements: " + string.Join(", ", BaseManager<SteamAchievementsManager>.Instance
-            .QueryModels(m => BaseManager<SteamAchievementsManager>.Instance.HasModel(m.name)).Select(m => m.name)));
+        Console.WriteLine("Items owned: " + string.Join(", ", ItemsManager.Instance.GetModels().Select(m => m.ID)));
+        Console.WriteLine("Achievements: " + string.Join(", ", SteamAchievementsManager.Instance
+            .QueryModels(m => SteamAchievementsManager.Instance.HasModel(m.name)).Select(m => m.name)));
         Console.WriteLine("Movies played: " + string.Join(", ", Handheld.PlayedMovies));
         Console.WriteLine("Autosave " + slot + ": " + SaveLoadManager.GetSlotInfo(slot));
         Console.WriteLine("Episode 3: " + DLCManager.GetStatus(3));

@@ -8,7 +8,7 @@ public class AchievementsManager : BaseManager<AchievementsManager>
 {
     private SteamAchievementsManager Storage
     {
-        get { return BaseManager<SteamAchievementsManager>.Instance; }
+        get { return SteamAchievementsManager.Instance; }
     }
 
     protected override void Initialize()

@@ -41,7 +41,7 @@ public class DebugCanvas : BaseManager<DebugCanvas>
     }
     public static void Show()
     {
-        var canvasGroup = BaseManager<DebugCanvas>.Instance.GetComponent<CanvasGroup>();
+        var canvasGroup = Instance.GetComponent<CanvasGroup>();
         canvasGroup.alpha = 1;
         canvasGroup.interactable = true;
         canvasGroup.blocksRaycasts = true;
@@ -184,7 +184,7 @@ public class DebugCanvas : BaseManager<DebugCanvas>
     {
         if (IsShow)
         {
-            BaseManager<DebugCanvas>.Instance._flowchartExecBlocks.text = text.Trim();
+            Instance._flowchartExecBlocks.text = text.Trim();
         }
     }
 

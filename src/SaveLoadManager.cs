@@ -77,11 +77,11 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
         {
             // An icon name not found among Icons falls back to the default icon's name, so the
             // stored meta always names a sprite that exists.
-            var icon = BaseManager<SaveLoadManager>.Instance.Icons.Where(s => s.name == value).FirstOrDefault();
+            var icon = Instance.Icons.Where(s => s.name == value).FirstOrDefault();
             if (icon != null)
                 _currentIcon = value;
             else
-                _currentIcon = BaseManager<SaveLoadManager>.Instance.DefaultIcon.name;
+                _currentIcon = Instance.DefaultIcon.name;
         }
     }
 
@@ -93,9 +93,9 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
     {
         base.Initialize();
 
-        _currentIcon = BaseManager<SaveLoadManager>.Instance.DefaultIcon.name;
+        _currentIcon = Instance.DefaultIcon.name;
 
-        BaseManager<SaveLoadManager>.Instance.LoadMeta();
+        Instance.LoadMeta();
 
         InitializeOldIds();
     }
@@ -152,23 +152,23 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
 
     public static void RegisterObjects()
     {
-        BaseManager<SaveLoadManager>.Instance._objects.Clear();
+        Instance._objects.Clear();
         foreach (SaveableObject item in SaveableObject.GetSaveableObjects())
         {
             // A duplicate ID is logged with the object's path. The Add that follows then throws
             // for that duplicate key.
-            if (BaseManager<SaveLoadManager>.Instance._objects.ContainsKey(item.ID))
+            if (Instance._objects.ContainsKey(item.ID))
             {
                 Debug.LogError(item.GetPath());
             }
-            BaseManager<SaveLoadManager>.Instance._objects.Add(item.ID, item);
+            Instance._objects.Add(item.ID, item);
         }
     }
 
     public static SaveableObject GetObjectById(string id)
     {
-        if (BaseManager<SaveLoadManager>.Instance._objects.ContainsKey(id))
-            return BaseManager<SaveLoadManager>.Instance._objects[id];
+        if (Instance._objects.ContainsKey(id))
+            return Instance._objects[id];
         return null;
     }
 
@@ -179,8 +179,8 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
 
         // With rewrite false, the value is only set when nothing has been recorded yet (0). Menu
         // commands are never recorded, so a load never resumes on a menu.
-        if (BaseManager<SaveLoadManager>.Instance._lastExecutedCommand == 0 || rewrite)
-            BaseManager<SaveLoadManager>.Instance._lastExecutedCommand = com.ItemId;
+        if (Instance._lastExecutedCommand == 0 || rewrite)
+            Instance._lastExecutedCommand = com.ItemId;
     }
 
     /// <summary>
@@ -222,14 +222,14 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
     {
         // A staged snapshot, from MakeSnapshot or an import, takes priority over capturing the
         // game state at save time.
-        var snapshot = (BaseManager<SaveLoadManager>.Instance.Snapshot == null) ? GetSnapshot() : BaseManager<SaveLoadManager>.Instance.Snapshot;
+        var snapshot = (Instance.Snapshot == null) ? GetSnapshot() : Instance.Snapshot;
 
         // No "Flowchart" in the scene means there is no snapshot, and then neither the slot file
         // nor the meta is touched.
         if (snapshot == null)
             return;
 
-        BaseManager<SaveLoadManager>.Instance.Save(slot, snapshot);
+        Instance.Save(slot, snapshot);
 
         /*for slot meta info*/
 
@@ -261,12 +261,12 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
         if (fungusFlowchart == null)
             return null;
 
-        var saveObjs = BaseManager<SaveLoadManager>.Instance._objects; 
+        var saveObjs = Instance._objects; 
 
         return new JSONObject
         {
             new JOPair("scene", SceneManager.GetActiveScene().name),
-            new JOPair("last_command", BaseManager<SaveLoadManager>.Instance._lastExecutedCommand),
+            new JOPair("last_command", Instance._lastExecutedCommand),
             new JOPair("variables", VariablesManager.Instance.GetJsonData()),
             new JOPair("fungus_variables", new JSONObject(fungusFlowchart.Variables.Select(GetPairFromFungVar))),
             new JOPair("objects", new JSONObject(saveObjs.Select(o => new JOPair(o.Key.ToString(), o.Value.GetState()))))
@@ -294,7 +294,7 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
         ls.Add(new JOPair("fungus_variables", new JSONObject()));
         if (saveObjects)
         {
-            var saveObjs = BaseManager<SaveLoadManager>.Instance._objects;
+            var saveObjs = Instance._objects;
             ls.Add(new JOPair("objects", new JSONObject(saveObjs.Select(o => new JOPair(o.Key.ToString(), o.Value.GetState())))));
         }
         else ls.Add(new JOPair("objects", new JSONObject()));
@@ -322,7 +322,7 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
 
         // Staging the snapshot here makes SaveToSlot write it instead of capturing the live game.
         // ClearSnapshot at the end stops later saves from reusing it.
-        BaseManager<SaveLoadManager>.Instance.Snapshot = new JSONObject
+        Instance.Snapshot = new JSONObject
         {
             new JOPair("scene", scene),
             new JOPair("last_command", -1.0),
@@ -685,7 +685,7 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
         if (status != DLCStatus.Locked && status != DLCStatus.Installed)
             return;
 
-        var json = BaseManager<SaveLoadManager>.Instance.Load(slot);
+        var json = Instance.Load(slot);
 
         var fungusFlowchart = Flowchart.CachedFlowcharts.Where(f => f.name == "Flowchart").FirstOrDefault();
 
@@ -708,17 +708,17 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
 
     internal static void ClearSnapshot()
     {
-        BaseManager<SaveLoadManager>.Instance.Snapshot = null;
+        Instance.Snapshot = null;
     }
 
     internal static void MakeSnapshot()
     {
-        BaseManager<SaveLoadManager>.Instance.Snapshot = GetSnapshot();
+        Instance.Snapshot = GetSnapshot();
     }
 
     internal static void MakeSnapshot(string sceneName, bool saveObjects)
     {
-        BaseManager<SaveLoadManager>.Instance.Snapshot = GetSnapshot(sceneName, saveObjects);
+        Instance.Snapshot = GetSnapshot(sceneName, saveObjects);
     }
 
     private static void ApplyLoadedScene(PNetJson.JSONValue json)
@@ -727,13 +727,13 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
         // the rest are still restored.
         foreach (var objectId in (json["objects"].Obj.Keys))
         {
-            if (!BaseManager<SaveLoadManager>.Instance._objects.ContainsKey(objectId))
+            if (!Instance._objects.ContainsKey(objectId))
             {
                 Debug.LogErrorFormat("key '{0}' does not present in save", objectId);
                 continue;
             }
 
-            BaseManager<SaveLoadManager>.Instance._objects[objectId].SetState(json["objects"][objectId]);
+            Instance._objects[objectId].SetState(json["objects"][objectId]);
         }
 
         // Runs after the objects are restored. Both happen in the loading callback, before
@@ -823,7 +823,7 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
     {
         // Re-running Initialize reloads the meta from disk and resets the current icon to the
         // default.
-        BaseManager<SaveLoadManager>.Instance.Initialize();
+        Instance.Initialize();
 
         if (_savesMeta.Count == 0)
             return null;
@@ -835,13 +835,13 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
 
     public static Sprite GetSlotIcon(string slot)
     {
-        Sprite defaultSprite = BaseManager<SaveLoadManager>.Instance.DefaultIcon;
+        Sprite defaultSprite = Instance.DefaultIcon;
 
         if (_savesMeta.ContainsKey(slot))
         {
             var iconid = _savesMeta[slot]["icon"];
 
-            var icon = BaseManager<SaveLoadManager>.Instance.Icons.Where(s => s.name == (string)iconid).FirstOrDefault();
+            var icon = Instance.Icons.Where(s => s.name == (string)iconid).FirstOrDefault();
             if (icon != null)
                 defaultSprite = icon;
         }
@@ -892,7 +892,7 @@ public class SaveLoadManager : BaseManager<SaveLoadManager>
         // file throws here.
         if (_savesMeta.ContainsKey(slot))
         {
-            var json = BaseManager<SaveLoadManager>.Instance.Load(slot);
+            var json = Instance.Load(slot);
 
             return json["scene"];
         }

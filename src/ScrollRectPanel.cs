@@ -22,7 +22,7 @@ public class ScrollRectPanel : MonoBehaviour
 
     void Awake()
     {
-        foreach (var item in BaseManager<ItemsManager>.Instance.GetModels())
+        foreach (var item in ItemsManager.Instance.GetModels())
             AddScrollItem(item.ID);
 
         ItemsManager.ItemAdded += OnItemAdded;
@@ -57,7 +57,7 @@ public class ScrollRectPanel : MonoBehaviour
 
     private void AddScrollItem(string id)
     {
-        var model = BaseManager<ItemsManager>.Instance.GetModel(id);
+        var model = ItemsManager.Instance.GetModel(id);
         var scrollItem = Instantiate(_itemPrefab);
         scrollItem.transform.SetParent(_content, false);
         scrollItem.name = id;

@@ -45,7 +45,7 @@ public class ItemsTests : IDisposable
     [Fact]
     public void SteamAchievementsKeepOwnershipOnThePlatform()
     {
-        var manager = BaseManager<SteamAchievementsManager>.Instance;
+        var manager = SteamAchievementsManager.Instance;
         manager.LoadModels();
         Assert.Equal(new[] { "ep1_complete", "ep1_detective", "ep1_shooter" }, manager.QueryModels().Select(m => m.name));
         Assert.NotNull(manager.GetModel("ep1_shooter"));
@@ -69,7 +69,7 @@ public class ItemsTests : IDisposable
         Application.logMessageReceived += (condition, stackTrace, type) => { if (type == LogType.Error) errors.Add(condition); };
         try
         {
-            var manager = BaseManager<SteamAchievementsManager>.Instance;
+            var manager = SteamAchievementsManager.Instance;
             manager.LoadModels();
             Assert.Equal(new[] { "Storage(Achievement) already contains model with name - \"ep1_shooter\"!" }, errors);
             Assert.Equal(1, manager.GetModel("ep1_shooter").Episode);
@@ -102,12 +102,12 @@ public class ItemsTests : IDisposable
 
         Assert.True(given.activeSelf);
         Assert.Equal("item2", panel.transform.GetChild(0).name);
-        Assert.Equal(new[] { "item2" }, BaseManager<ItemsManager>.Instance.GetModels().Select(m => m.ID));
-        Assert.Equal(new[] { "item1", "item2", "item10" }, BaseManager<ItemsManager>.Instance.GetModels(false).Select(m => m.ID));
+        Assert.Equal(new[] { "item2" }, ItemsManager.Instance.GetModels().Select(m => m.ID));
+        Assert.Equal(new[] { "item1", "item2", "item10" }, ItemsManager.Instance.GetModels(false).Select(m => m.ID));
 
         // After a restart the item is still owned, read back from the file.
         Engine.Reset();
-        Assert.Equal(new[] { "item2" }, BaseManager<ItemsManager>.Instance.GetModels().Select(m => m.ID));
+        Assert.Equal(new[] { "item2" }, ItemsManager.Instance.GetModels().Select(m => m.ID));
 
         // The views left after a removal stand side by side again, a new one after them.
         panel = ItemsPanel();
@@ -118,7 +118,7 @@ public class ItemsTests : IDisposable
         var taken = flow.Mark();
         flow.Run();
         Assert.True(taken.activeSelf);
-        Assert.Equal(new[] { "item1", "item10" }, BaseManager<ItemsManager>.Instance.GetModels().Select(m => m.ID));
+        Assert.Equal(new[] { "item1", "item10" }, ItemsManager.Instance.GetModels().Select(m => m.ID));
         Engine.Step(0.1f);
         Assert.Equal(new[] { "item1:0", "item10:1" }, Enumerable.Range(0, panel.transform.childCount)
             .Select(i => panel.transform.GetChild(i)).Select(t => t.name + ":" + t.localPosition.x));
@@ -127,7 +127,7 @@ public class ItemsTests : IDisposable
     [Fact]
     public void GivingAnOwnedItemLogsAnErrorAndGoesOn()
     {
-        BaseManager<ItemsManager>.Instance.AddItem("item1", () => { }, true);
+        ItemsManager.Instance.AddItem("item1", () => { }, true);
         var errors = new System.Collections.Generic.List<string>();
         Application.logMessageReceived += (condition, stackTrace, type) => { if (type == LogType.Error) errors.Add(condition); };
         var flow = new FungusFlow();
@@ -148,7 +148,7 @@ public class ItemsTests : IDisposable
         flow.Add<AchievementCmd>("AchievementID", "ep1_shooter");
         var first = flow.Mark();
         flow.Run();
-        var steam = BaseManager<SteamAchievementsManager>.Instance;
+        var steam = SteamAchievementsManager.Instance;
         Assert.True(first.activeSelf);
         Assert.True(steam.HasModel("ep1_shooter"));
         Assert.False(steam.HasModel("ep1_complete"));

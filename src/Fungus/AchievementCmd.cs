@@ -19,12 +19,12 @@ namespace Fungus
             base.OnEnter();
             // Continue is called only from the episode check's callback, so the block waits until
             // both steps have reported back.
-            BaseManager<AchievementsManager>.Instance.Unlock(() => CheckEpisodeAchievements(), AchievementID);
+            AchievementsManager.Instance.Unlock(() => CheckEpisodeAchievements(), AchievementID);
         }
 
         void CheckEpisodeAchievements()
         {
-            BaseManager<AchievementsManager>.Instance.CheckEpisodesAchievements(() => Continue());
+            AchievementsManager.Instance.CheckEpisodesAchievements(() => Continue());
         }
 
         public override string GetSummary()

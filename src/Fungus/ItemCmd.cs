@@ -37,9 +37,9 @@ namespace Fungus
             // The block goes on only when ItemsManager calls back. If it never calls back, the
             // flow stops here.
             if (Action == ActionType.Give)
-                BaseManager<ItemsManager>.Instance.AddItem(ItemId, () => Continue());
+                ItemsManager.Instance.AddItem(ItemId, () => Continue());
             else
-                BaseManager<ItemsManager>.Instance.RemoveItem(ItemId, () => Continue());
+                ItemsManager.Instance.RemoveItem(ItemId, () => Continue());
             return;
         }
 

@@ -53,7 +53,7 @@ namespace Fungus
                 return;
 
             // The expression is calculated against the same manager that receives the result.
-            BaseManager<VariablesManager>.Instance.SetValue(variable, VariableCondition.Parse(expression).Calculate(BaseManager<VariablesManager>.Instance));
+            VariablesManager.Instance.SetValue(variable, VariableCondition.Parse(expression).Calculate(VariablesManager.Instance));
 		}
 	}
 }
